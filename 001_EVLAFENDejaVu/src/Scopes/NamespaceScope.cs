@@ -1,0 +1,10 @@
+using EVLAFEN.DejaVu.Types;
+using VBParser;
+
+namespace EVLAFEN.DejaVu.Scopes
+{
+    public class NamespaceScope : Scope
+    {
+       public NamespaceScope() : base() { }
+    }
+}
