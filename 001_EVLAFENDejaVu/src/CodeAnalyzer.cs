@@ -84,7 +84,8 @@ namespace EVLAFEN.DejaVu
 		
 		public List<string> SerializeASTs()
 		{
-			RelativateLocations();			
+			// The trees already hold relative locations, from BuildASTs or from the pretty maker
+			// after Apply; making them relative a second time would misplace every token.
 			var serializeds = new List<string>();
 			foreach( var c in CodeFiles ) 
 			{

@@ -2,10 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using VBParser;
+using File = System.IO.File;
 using EVLAFEN.DejaVu.Types;
-using EVLAFEN.DejaVu.Expressions;
 using EVLAFEN.DejaVu.Members;
-using EVLAFEN.DejaVu.Locations;
 
 namespace EVLAFEN.DejaVu
 {
@@ -24,7 +23,7 @@ namespace EVLAFEN.DejaVu
             Project = project;
             Path = path;
             // The path is resolved through the project here, so the project must be non-null. Save
-            // later writes to Path exactly as stored.
+            // later writes to the same place.
             Content = File.ReadAllText(Project.GetAbsolutePath(path));
             // Only this constructor creates Types. An object built with the parameterless
             // constructor has no list until one is assigned, so AddType cannot run on it.
@@ -40,7 +39,7 @@ namespace EVLAFEN.DejaVu
 
         public void Save()
         {
-            File.WriteAllText(Path, Content);
+            File.WriteAllText(Project == null ? Path : Project.GetAbsolutePath(Path), Content);
         }
 
         public string RootNamespace

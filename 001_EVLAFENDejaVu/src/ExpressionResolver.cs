@@ -8,6 +8,12 @@ using EVLAFEN.DejaVu.Scopes;
 using EVLAFEN.DejaVu.Types;
 using EVLAFEN.DejaVu.Unify;
 using VBParser;
+using SignatureDeclaration = EVLAFEN.DejaVu.Members.SignatureDeclaration;
+using TypeParameter = EVLAFEN.DejaVu.Types.TypeParameter;
+using EnumDeclaration = EVLAFEN.DejaVu.Types.EnumDeclaration;
+using OperatorDeclaration = EVLAFEN.DejaVu.Members.OperatorDeclaration;
+using PropertyDeclaration = EVLAFEN.DejaVu.Members.PropertyDeclaration;
+using DelegateDeclaration = EVLAFEN.DejaVu.Types.DelegateDeclaration;
 using EVLAFEN.DejaVu.Members;
 
 #endregion
@@ -359,7 +365,7 @@ namespace EVLAFEN.DejaVu
             var result = (from op in @from.Members.Where(m => m is OperatorDeclaration).Cast<OperatorDeclaration>()
                           where op.OperatorType == operatorType
                           where op.ParameterTypes.Count == 1
-                          where (type == op.ParameterTypes[0].Type || type.IsSubTypeOfOrHasWideningTo(op.ParameterTypes[0]))
+                          where (type == op.ParameterTypes[0].Type || type.IsSubTypeOfOrHasWideningTo(op.ParameterTypes[0].Type))
                           select op).ToList();
             foreach (var baze in from.Bases)
                 result.AddRange(GetMatchingOperators(baze, operatorType, type, codeFile));
@@ -405,8 +411,8 @@ namespace EVLAFEN.DejaVu
             var result = (from op in @from.Members.Where(m => m is OperatorDeclaration).Cast<OperatorDeclaration>()
                           where op.OperatorType == operatorType
                           where op.ParameterTypes.Count == 2
-                          where (leftType == op.ParameterTypes[0].Type || leftType.IsSubTypeOfOrHasWideningTo(op.ParameterTypes[0]))
-                          where (rightType == op.ParameterTypes[1].Type || rightType.IsSubTypeOfOrHasWideningTo(op.ParameterTypes[1]))
+                          where (leftType == op.ParameterTypes[0].Type || leftType.IsSubTypeOfOrHasWideningTo(op.ParameterTypes[0].Type))
+                          where (rightType == op.ParameterTypes[1].Type || rightType.IsSubTypeOfOrHasWideningTo(op.ParameterTypes[1].Type))
                           select op).ToList();
             foreach (var baze in from.Bases)
                 result.AddRange(GetMatchingOperatorsFrom(baze, operatorType, leftType, rightType, codeFile));

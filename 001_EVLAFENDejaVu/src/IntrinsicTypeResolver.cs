@@ -1,4 +1,5 @@
 using VBParser;
+using EnumDeclaration = EVLAFEN.DejaVu.Types.EnumDeclaration;
 using EVLAFEN.DejaVu.Types;
 using System.Collections.Generic;
 

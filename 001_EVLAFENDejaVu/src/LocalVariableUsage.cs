@@ -1,7 +1,5 @@
 using EVLAFEN.DejaVu.Members;
 using VBParser;
-using EVLAFEN.DejaVu.Statements;
-using EVLAFEN.DejaVu.Expressions;
 
 namespace EVLAFEN.DejaVu
 {

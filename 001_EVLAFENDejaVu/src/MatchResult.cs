@@ -22,6 +22,14 @@ namespace EVLAFEN.DejaVu
             IsCompletelySubstituted = isCompletelySubstituted;
         }
 
+        /// <summary>
+        /// A match of one tree on each side.
+        /// </summary>
+        public MatchResult(Tree result, Tree first, Tree second, CodeFile firstFile, CodeFile secondFile, bool isCompletelySubstituted)
+            : this(result, new List<Tree> { first }, new List<Tree> { second }, firstFile, secondFile, isCompletelySubstituted)
+        {
+        }
+
         public bool IsCompletelySubstituted { get; private set; }
         public List<MatchSubstitution> Substitutions { get; private set; }
         public Tree ExtractedTree { get; private set; }

@@ -7,6 +7,7 @@ using EVLAFEN.DejaVu.ResolveResults;
 using EVLAFEN.DejaVu.Types;
 using EVLAFEN.DejaVu.Unify;
 using VBParser;
+using SignatureDeclaration = EVLAFEN.DejaVu.Members.SignatureDeclaration;
 
 namespace EVLAFEN.DejaVu
 {

@@ -10,6 +10,10 @@ using Name = VBParser.Name;
 using SignatureDeclaration = VBParser.SignatureDeclaration;
 using MethodDeclaration = EVLAFEN.DejaVu.Members.MethodDeclaration;
 using VBParser;
+using ClassDeclaration = VBParser.ClassDeclaration;
+using StructureDeclaration = VBParser.StructureDeclaration;
+using InterfaceDeclaration = VBParser.InterfaceDeclaration;
+using ModuleDeclaration = VBParser.ModuleDeclaration;
 
 namespace EVLAFEN.DejaVu
 {
@@ -134,7 +138,7 @@ namespace EVLAFEN.DejaVu
             }
             foreach (var declaration in collection)
             {
-                if (declaration.Type == SyntaxKind.ImplementsDeclaration)
+                if (declaration.Type == TreeType.ImplementsDeclaration)
                 {
                     GetNamedTypes(qualifiedPath, codeFile, returnValue, (declaration as ImplementsDeclaration).ImplementedTypes);
                 }
@@ -152,7 +156,7 @@ namespace EVLAFEN.DejaVu
                 Scope scope = GetScope(collection);
                 foreach (var declaration in collection)
                 {
-                    if (declaration.Type == SyntaxKind.InheritsDeclaration)
+                    if (declaration.Type == TreeType.InheritsDeclaration)
                     {
                         GetNamedTypes(scope.QualifiedLocation, codeFile, bases, (declaration as InheritsDeclaration).InheritedTypes);
                     }

@@ -128,7 +128,7 @@ namespace EVLAFEN.DejaVu
         {
             // Relative paths resolve against the project file's directory. For example,
             // "..\Lib\Lib.vbproj" from "C:\src\App\App.vbproj" becomes "C:\src\Lib\Lib.vbproj".
-            return Normalize(System.IO.Path.Combine(WorkDirectory, path));
+            return Normalize(System.IO.Path.Combine(WorkDirectory, path.Replace('\\', System.IO.Path.DirectorySeparatorChar)));
         }
 
         private string Normalize(string filepath)

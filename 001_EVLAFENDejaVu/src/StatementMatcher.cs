@@ -1139,6 +1139,10 @@ namespace EVLAFEN.DejaVu
         /// </summary>
         private MatchResult MatchExpression(Expression first, Expression second, CodeFile firstCodeFile, CodeFile secondCodeFile)
         {
+            // Two absent expressions, such as the control expression of two loops that declare
+            // their variable, match with no tree.
+            if (first == null && second == null)
+                return new MatchResult(null, (List<Tree>)null, null, firstCodeFile, secondCodeFile, false);
             var firstExpressionResolveResult = ExpressionTypeCache.ResolveType(first, firstCodeFile);
             if (firstExpressionResolveResult == null)
             {
@@ -1273,7 +1277,7 @@ namespace EVLAFEN.DejaVu
             // implicit target apart.
             if (first == null && second == null)
             {
-                return new MatchResult(null, null, null, firstCodeFile, secondCodeFile, false);
+                return new MatchResult(null, (List<Tree>)null, null, firstCodeFile, secondCodeFile, false);
             }
 
             if (first == null || second == null)
@@ -1501,7 +1505,7 @@ namespace EVLAFEN.DejaVu
             }
             
             // The same implicit instance on both sides produces no tree of its own.
-            return new MatchResult(null, null, null, firstCodeFile, secondCodeFile, false);
+            return new MatchResult(null, (List<Tree>)null, null, firstCodeFile, secondCodeFile, false);
         }
 
         /// <summary>

@@ -3,6 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using EVLAFEN.DejaVu.Types;
 using VBParser;
+using ModuleDeclaration = EVLAFEN.DejaVu.Types.ModuleDeclaration;
+using SignatureDeclaration = EVLAFEN.DejaVu.Members.SignatureDeclaration;
+using TypeParameter = EVLAFEN.DejaVu.Types.TypeParameter;
 using EVLAFEN.DejaVu.Members;
 using EVLAFEN.DejaVu.ResolveResults;
 using EVLAFEN.DejaVu.Scopes;
@@ -58,6 +61,8 @@ namespace EVLAFEN.DejaVu
             new TypeScanner(this, projects);
             SetResolveStatus(ResolveStatus.TypeBuilding);
             new MemberAndVariableResolver(this, projects);
+            SetResolveStatus(ResolveStatus.Resolving);
+            new TypeInstanceResolver(this).Resolve(projects);
             SetResolveStatus(ResolveStatus.Done);
         }
 
@@ -119,7 +124,7 @@ namespace EVLAFEN.DejaVu
             return project.ReferencedGuids.Where(guid => Modules.ContainsKey(guid)).Select(guid => Modules[guid]).Where(d => d.ContainsKey(containingNamespace.ToLower())).SelectMany(d => d[containingNamespace.ToLower()]).Where(m => m.AccessModifier == AccessModifier.Public || (m.AccessModifier == AccessModifier.Friend && m.ProjectGuid == project.Guid));
         }
 
-        public ResolveResult GetType(TypeName typeName, VariableName variableName, string qualifiedPath, CodeFile codeFile, bool createIfNonExisting)
+        public ResolveResult GetType(TypeName typeName, VariableName variableName, string qualifiedPath, CodeFile codeFile, bool createIfNonExisting = true)
         {
             if (typeName == null)
                 return GetTypeFromVariableName(variableName, qualifiedPath, codeFile, createIfNonExisting);
@@ -127,7 +132,7 @@ namespace EVLAFEN.DejaVu
                 return GetTypeFromTypeName(typeName, variableName.ArrayType, qualifiedPath, codeFile, createIfNonExisting);
         }
 
-        public ResolveResult GetType(TypeName typeName, string qualifiedPath, CodeFile codeFile, bool createIfNonExisting)
+        public ResolveResult GetType(TypeName typeName, string qualifiedPath, CodeFile codeFile, bool createIfNonExisting = true)
         {
             if (typeName == null)
                 return null;
@@ -147,7 +152,7 @@ namespace EVLAFEN.DejaVu
             }
         }
 
-        public ResolveResult GetType(Name typeName, string qualifiedPath, CodeFile codeFile, bool createIfNonExisting)
+        public ResolveResult GetType(Name typeName, string qualifiedPath, CodeFile codeFile, bool createIfNonExisting = true)
         {
             if (typeName == null)
                 return null;
@@ -162,7 +167,7 @@ namespace EVLAFEN.DejaVu
             }
         }
 
-        public ResolveResult GetType(Parameter parameter, string qualifiedPath, CodeFile codeFile, bool createIfNonExisting)
+        public ResolveResult GetType(Parameter parameter, string qualifiedPath, CodeFile codeFile, bool createIfNonExisting = true)
         {
             return GetType(parameter.ParameterType, parameter.VariableName, qualifiedPath, codeFile, createIfNonExisting);
         }
@@ -221,7 +226,8 @@ namespace EVLAFEN.DejaVu
             ArrayTypeName arrayType = arrayTypeName;
             Guid guid = elementType.ProjectGuid;
             // Each array level becomes its own ArrayTypeDeclaration keyed by its rank, so
-            // Integer(,)() produces a rank-2 array whose result is then wrapped in a rank-1 array.
+            // Integer(,)(), whose outer node is the last parentheses, produces a rank-1 array
+            // whose result is then wrapped in a rank-2 array.
             int rank = arrayType.Arguments.Count;
             ArrayTypeDeclaration outp = GetArrayType(guid, rank, qualifiedPath, elementType, createIfNonExisting);
             arrayType = arrayType.ElementTypeName as ArrayTypeName;
@@ -331,7 +337,7 @@ namespace EVLAFEN.DejaVu
             if (IntrinsicTypeResolver.TypeCharacterConversionTable.ContainsKey(variableName.Name.TypeCharacter))
             {
                 TypeDeclaration declaredType = GetType(IntrinsicTypeResolver.TypeCharacterConversionTable[variableName.Name.TypeCharacter],
-                    qualifiedPath, localVariableType, codeFile, createIfNonExisting, GetScope(variableName)).Type;
+                    qualifiedPath, localVariableType, codeFile, createIfNonExisting, GetScope(variableName));
                 
                 if (variableName.ArrayType == null)
                     return new TypeReferenceResult(declaredType, variableName);

@@ -66,7 +66,7 @@ namespace EVLAFEN.DejaVu.GUI
                 run.SetValue(TextElement.ForegroundProperty, Brushes.Green);
             }
 
-            if (wordType == WordType.Key)
+            if (wordType == WordType.KeyWord)
             {
                 run.SetValue(TextElement.ForegroundProperty, Brushes.Blue);
             }

@@ -7,7 +7,6 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 using EVLAFEN.DejaVu.Members;
-using EVLAFEN.DejaVu.Mutations;
 using EVLAFEN.DejaVu.Unify;
 using Microsoft.Win32;
 using VBParser;
@@ -63,19 +62,19 @@ namespace EVLAFEN.DejaVu.GUI
 		{
 			switch (newStatus)
 			{
-				case ResolveStatus.BuildingScopeTree:
+				case ResolveStatus.ScopeBuilding:
 					SetStatus("Building scopetree...");
 					break;
-				case ResolveStatus.ResolvingReferences:
+				case ResolveStatus.ReferenceResolving:
 					SetStatus("Resolving references...");
 					break;
-				case ResolveStatus.ScanningTypes:
+				case ResolveStatus.TypeScanning:
 					SetStatus("Scanning types...");
 					break;
-				case ResolveStatus.BuildingTypes:
+				case ResolveStatus.TypeBuilding:
 					SetStatus("Building types...");
 					break;
-				case ResolveStatus.ResolvingTypes:
+				case ResolveStatus.Resolving:
 					SetStatus("Resolving types...");
 					break;
 				case ResolveStatus.Done:
@@ -248,7 +247,7 @@ namespace EVLAFEN.DejaVu.GUI
 			}
 
 			UnHighlightMember(_highLightedMember, LeftFileTabs);
-			DocumentTab tab = OpenInTab(member.File, LeftFileTabs);
+			DocumentTab tab = OpenInTab(member.CodeFile, LeftFileTabs);
 			if (tab == null)
 			{
 				return;
@@ -284,7 +283,7 @@ namespace EVLAFEN.DejaVu.GUI
 				return;
 			}
 
-			TabItem tabItem = tabs.Items.Cast<TabItem>().FirstOrDefault(t => (t.Content as DocumentTab).ShownCodeFile == member.File);
+			TabItem tabItem = tabs.Items.Cast<TabItem>().FirstOrDefault(t => (t.Content as DocumentTab).ShownCodeFile == member.CodeFile);
 			if (tabItem == null)
 			{
 				return;
@@ -622,6 +621,8 @@ namespace EVLAFEN.DejaVu.GUI
 			openMenuItem.IsEnabled = !isLoadingProject && !isCloneDetecting;
 			analyseAllMenuItem.IsEnabled = projectIsLoaded && !isLoadingProject && !isCloneDetecting;
 			analyseFileMenuItem.IsEnabled = projectIsLoaded && !isLoadingProject && !isCloneDetecting;
+			analyseProjectMenuItem.IsEnabled = projectIsLoaded && !isLoadingProject && !isCloneDetecting;
+			analyseFilesMenuItem.IsEnabled = projectIsLoaded && !isLoadingProject && !isCloneDetecting;
 			stopSearchMenuItem.IsEnabled = isCloneDetecting;
 		}
 	}

@@ -39,7 +39,7 @@ namespace EVLAFEN.DejaVu.Members
             for (int i = 0; i < ParameterTypes.Count; i++)
             {
                 if (other.ParameterTypes[i].Type != ParameterTypes[i].Type)
-                    return other.ParameterTypes[i].Type.IsSubTypeOfOrHasWideningTo(ParameterTypes[i]);
+                    return other.ParameterTypes[i].Type.IsSubTypeOfOrHasWideningTo(ParameterTypes[i].Type);
             }
             return false;
         }

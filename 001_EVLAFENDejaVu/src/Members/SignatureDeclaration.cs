@@ -3,6 +3,7 @@ namespace EVLAFEN.DejaVu.Members
 	using System.Collections.Generic;
 
 	using VBParser;
+	using TypeParameter = EVLAFEN.DejaVu.Types.TypeParameter;
 
 	using EVLAFEN.DejaVu.Types;
 	

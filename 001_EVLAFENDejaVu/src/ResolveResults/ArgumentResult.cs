@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using EVLAFEN.DejaVu.Exceptions;
 using EVLAFEN.DejaVu.Members;
 using EVLAFEN.DejaVu.ResolveResults;
-using EVLAFEN.DejaVu.Scoping;
 using EVLAFEN.DejaVu.Types;
 using VBParser;
 

@@ -1,13 +1,10 @@
 using System;
 using System.Collections.Generic;
-using EVLAFEN.DejaVu.Blocks;
-using EVLAFEN.DejaVu.Exceptions;
-using EVLAFEN.DejaVu.Expressions;
 using EVLAFEN.DejaVu.Members;
 using EVLAFEN.DejaVu.ResolveResults;
-using EVLAFEN.DejaVu.Scoping;
 using EVLAFEN.DejaVu.Types;
 using VBParser;
+using OperatorDeclaration = EVLAFEN.DejaVu.Members.OperatorDeclaration;
 
 namespace EVLAFEN.DejaVu.ResolveResults
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using EVLAFEN.DejaVu.Types;
 using VBParser;
-using EVLAFEN.DejaVu.Expressions;
+using OperatorDeclaration = EVLAFEN.DejaVu.Members.OperatorDeclaration;
 using EVLAFEN.DejaVu.Members;
 
 namespace EVLAFEN.DejaVu.ResolveResults

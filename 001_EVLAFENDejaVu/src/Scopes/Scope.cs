@@ -4,6 +4,8 @@ using EVLAFEN.DejaVu.Members;
 using EVLAFEN.DejaVu.ResolveResults;
 using EVLAFEN.DejaVu.Types;
 using VBParser;
+using SignatureDeclaration = EVLAFEN.DejaVu.Members.SignatureDeclaration;
+using ModuleDeclaration = EVLAFEN.DejaVu.Types.ModuleDeclaration;
 
 namespace EVLAFEN.DejaVu.Scopes
 {

@@ -607,14 +607,14 @@ namespace EVLAFEN.DejaVu.Unify
         }
 
         /// <summary>
-        /// The initializer value is checked with directIsWrite set to true, so a match on the
-        /// variable here reports FirstWritten.
+        /// The initializer value is read, like the source of an assignment, so a match on the
+        /// variable here reports FirstRead.
         /// </summary>
         private Usage IsWrittenBeforeReadInExpressionInitializer(Initializer statement,MemberDeclaration variable,CodeFile codeFile)
         {
             ExpressionInitializer i = statement as ExpressionInitializer;
             ResolveResult resolveResult = ExpressionTypeCache.ResolveType(i.Expression,codeFile);
-            return IsWrittenBeforeReadInResolveResult(resolveResult, variable,codeFile,true);
+            return IsWrittenBeforeReadInResolveResult(resolveResult, variable,codeFile,false);
         }
 
         /// <summary>

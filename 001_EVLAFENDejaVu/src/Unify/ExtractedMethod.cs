@@ -7,6 +7,7 @@ using EVLAFEN.DejaVu.Members;
 using EVLAFEN.DejaVu.Unify;
 using System.Collections;
 using VBParser;
+using PropertyDeclaration = EVLAFEN.DejaVu.Members.PropertyDeclaration;
 
 namespace EVLAFEN.DejaVu.Unify
 {
@@ -338,7 +339,7 @@ namespace EVLAFEN.DejaVu.Unify
                 // variable declared inside the block is always returned unless both sides use it
                 // only indecisively afterwards.
                 v.IsReturnVariable = IsVariableOrProperty(v.First) && IsVariableOrProperty(v.Second) &&
-                    !(firstUsedAfter == Usage.None && secondUsedAfter == Usage.None
+                    !(firstUsedAfter == Usage.NotUsed && secondUsedAfter == Usage.NotUsed
                         || (v.First as LocalVariableReferenceResult != null && firstUsedAfter == Usage.IndecisivelyUsed
                         && v.Second as LocalVariableReferenceResult != null && secondUsedAfter == Usage.IndecisivelyUsed))
                     || v.IsDeclaredWithin && !(firstUsedAfter == Usage.IndecisivelyUsed && secondUsedAfter == Usage.IndecisivelyUsed);
