@@ -139,7 +139,8 @@ namespace EVLAFEN.DejaVu
 			}
 			else if (lines <= 0)
 			{
-				spaces = attach ? 0 : System.Math.Max(rel.Column - excess, 0);
+				// LocationRelativator's gap after an under-measured word is at least the excess.
+				spaces = attach ? 0 : rel.Column >= excess ? rel.Column - excess : spaces;
 				if (_afterComment || boundary && _lineHasText && _last != ":")
 				{
 					lines = 1;
@@ -191,13 +192,14 @@ namespace EVLAFEN.DejaVu
 
 		/// <summary>
 		/// LocationRelativator steps one column for a colon and counts the gaps around it as the
-		/// next word's: a gap of two or more is read as " : ", less as ": ". A colon before a line
+		/// next word's: a gap of two or more is read as " : ", one as ": ". A colon before a line
 		/// break separates nothing and is left out, except where the break becomes a space.
 		/// </summary>
 		Location WriteColons(Location rel)
 		{
 			int colons = _colons;
-			bool boundary = _boundary, spaced = rel.Line == 0 && rel.Column >= 2;
+			// A negative gap: the list started after its first colon, so the gaps are unknown.
+			bool boundary = _boundary, spaced = rel.Line == 0 && (rel.Column >= 2 || rel.Column < 0);
 			_colons = 0;
 			if (rel.Line > 0 && !_suspect && !_oneLine && _lineIf == 0)
 				return rel;
@@ -205,7 +207,7 @@ namespace EVLAFEN.DejaVu
 			for (int i = 0; i < colons; i++)
 				Word(":", new Location(1, 0, spaced && i == 0 ? 1 : 0), _colonOwner, WordType.Normal, null);
 			_boundary = boundary;
-			return spaced ? new Location(1, 0, rel.Column - 1) : rel;
+			return spaced ? new Location(1, 0, System.Math.Max(rel.Column - 1, 1)) : rel;
 		}
 
 		/// <summary>
@@ -303,16 +305,11 @@ namespace EVLAFEN.DejaVu
 			CallAccept(list);
 		}
 
-		void End(Statement end)
+		/// <summary>A block part (End, Else, Case Else, Finally, Next, Loop...) starts a line like a statement.</summary>
+		void BlockPart(Tree part)
 		{
 			Boundary();
-			CallAccept(end);
-		}
-
-		void End(Declaration end)
-		{
-			Boundary();
-			CallAccept(end);
+			CallAccept(part);
 		}
 
 		void Attributes(ModifiedDeclaration declaration)
@@ -431,6 +428,8 @@ namespace EVLAFEN.DejaVu
 
 		void WriteName(SimpleName name, WordType type, Tree resolvable, Location rel, bool attach = false)
 		{
+			if (name == null)
+				return;
 			string text = (name.Escaped ? "[" + name.Name + "]" : name.Name) + TypeCharacterSuffix(name.TypeCharacter);
 			Word(text, rel, name, type, resolvable, 0, attach);
 		}
@@ -442,7 +441,7 @@ namespace EVLAFEN.DejaVu
 
 		#endregion
 
-		#region ISyntaxTreeVisitor Members
+		#region Declarations
 
 		void ISyntaxTreeVisitor.Visit(File file)
 		{
@@ -526,7 +525,7 @@ namespace EVLAFEN.DejaVu
 			CallAccept(namespaceDeclaration.Name);
 			AcceptComments(namespaceDeclaration.Comments);
 			CallAccept(namespaceDeclaration.Declarations);
-			End(namespaceDeclaration.EndDeclaration);
+			BlockPart(namespaceDeclaration.EndDeclaration);
 		}
 
 		void ISyntaxTreeVisitor.Visit(ModuleDeclaration moduleDeclaration)
@@ -557,7 +556,7 @@ namespace EVLAFEN.DejaVu
 			CallAccept(typeParameters);
 			AcceptComments(block.Comments);
 			CallAccept(block.Declarations);
-			End(block.EndDeclaration);
+			BlockPart(block.EndDeclaration);
 		}
 
 		void ISyntaxTreeVisitor.Visit(EnumDeclaration enumDeclaration)
@@ -568,7 +567,7 @@ namespace EVLAFEN.DejaVu
 			As(enumDeclaration.ElementType, enumDeclaration.RelativeAsLocation, enumDeclaration);
 			AcceptComments(enumDeclaration.Comments);
 			CallAccept(enumDeclaration.Declarations);
-			End(enumDeclaration.EndDeclaration);
+			BlockPart(enumDeclaration.EndDeclaration);
 		}
 
 		void ISyntaxTreeVisitor.Visit(EnumValueDeclaration enumValueDeclaration)
@@ -667,7 +666,7 @@ namespace EVLAFEN.DejaVu
 			}
 			AcceptComments(method.Comments);
 			CallAccept(method.Statements);
-			End(method.EndDeclaration);
+			BlockPart(method.EndDeclaration);
 		}
 
 		void ISyntaxTreeVisitor.Visit(OperatorDeclaration operatorDeclaration)
@@ -684,7 +683,7 @@ namespace EVLAFEN.DejaVu
 			As(operatorDeclaration.ResultType, operatorDeclaration.RelativeAsLocation, operatorDeclaration, operatorDeclaration.ResultTypeAttributes);
 			AcceptComments(operatorDeclaration.Comments);
 			CallAccept(operatorDeclaration.Statements);
-			End(operatorDeclaration.EndDeclaration);
+			BlockPart(operatorDeclaration.EndDeclaration);
 		}
 
 		void ISyntaxTreeVisitor.Visit(PropertyDeclaration propertyDeclaration)
@@ -698,7 +697,7 @@ namespace EVLAFEN.DejaVu
 			Implements(propertyDeclaration.ImplementsList, 10);
 			AcceptComments(propertyDeclaration.Comments);
 			CallAccept(propertyDeclaration.Accessors);
-			End(propertyDeclaration.EndDeclaration);
+			BlockPart(propertyDeclaration.EndDeclaration);
 		}
 
 		void ISyntaxTreeVisitor.Visit(GetAccessorDeclaration getAccessorDeclaration)
@@ -707,7 +706,7 @@ namespace EVLAFEN.DejaVu
 			Key("Get", getAccessorDeclaration.RelativeGetLocation, getAccessorDeclaration);
 			AcceptComments(getAccessorDeclaration.Comments);
 			CallAccept(getAccessorDeclaration.Statements);
-			End(getAccessorDeclaration.EndDeclaration);
+			BlockPart(getAccessorDeclaration.EndDeclaration);
 		}
 
 		void ISyntaxTreeVisitor.Visit(SetAccessorDeclaration setAccessorDeclaration)
@@ -717,7 +716,7 @@ namespace EVLAFEN.DejaVu
 			CallAccept(setAccessorDeclaration.Parameters);
 			AcceptComments(setAccessorDeclaration.Comments);
 			CallAccept(setAccessorDeclaration.Statements);
-			End(setAccessorDeclaration.EndDeclaration);
+			BlockPart(setAccessorDeclaration.EndDeclaration);
 		}
 
 		void ISyntaxTreeVisitor.Visit(AddHandlerAccessorDeclaration addHandlerAccessorDeclaration)
@@ -742,7 +741,7 @@ namespace EVLAFEN.DejaVu
 			CallAccept(accessor.Parameters);
 			AcceptComments(accessor.Comments);
 			CallAccept(accessor.Statements);
-			End(accessor.EndStatement);
+			BlockPart(accessor.EndStatement);
 		}
 
 		void ISyntaxTreeVisitor.Visit(EventDeclaration eventDeclaration)
@@ -766,7 +765,7 @@ namespace EVLAFEN.DejaVu
 			Implements(customEventDeclaration.ImplementsList, 10);
 			AcceptComments(customEventDeclaration.Comments);
 			CallAccept(customEventDeclaration.Accessors);
-			End(customEventDeclaration.EndDeclaration);
+			BlockPart(customEventDeclaration.EndDeclaration);
 		}
 
 		void ISyntaxTreeVisitor.Visit(ExternalSubDeclaration externalSubDeclaration)
@@ -828,12 +827,12 @@ namespace EVLAFEN.DejaVu
 			CallAccept(regionStatement.Description);
 			AcceptComments(regionStatement.Comments);
 			CallAccept(regionStatement.Declarations);
-			End(regionStatement.EndDeclaration);
+			BlockPart(regionStatement.EndDeclaration);
 		}
 
 		void ISyntaxTreeVisitor.Visit(CCIfBlockDeclaration ccIfBlockDeclaration)
 		{
-			VisitCCIf(ccIfBlockDeclaration, ccIfBlockDeclaration.Expression, ccIfBlockDeclaration.ThenLocation, ccIfBlockDeclaration.RelativeThenLocation, ccIfBlockDeclaration.Comments);
+			VisitCCCondition("#If", ccIfBlockDeclaration, ccIfBlockDeclaration.Expression, ccIfBlockDeclaration.ThenLocation, ccIfBlockDeclaration.RelativeThenLocation, ccIfBlockDeclaration.Comments);
 			CallAccept(ccIfBlockDeclaration.Declarations);
 			CallAccept(ccIfBlockDeclaration.ElseIfBlockDeclarations);
 			CallAccept(ccIfBlockDeclaration.ElseBlockDeclaration);
@@ -846,7 +845,7 @@ namespace EVLAFEN.DejaVu
 
 		void ISyntaxTreeVisitor.Visit(CCIfBlockStatement ccIfBlockStatement)
 		{
-			VisitCCIf(ccIfBlockStatement, ccIfBlockStatement.Expression, ccIfBlockStatement.ThenLocation, ccIfBlockStatement.RelativeThenLocation, ccIfBlockStatement.Comments);
+			VisitCCCondition("#If", ccIfBlockStatement, ccIfBlockStatement.Expression, ccIfBlockStatement.ThenLocation, ccIfBlockStatement.RelativeThenLocation, ccIfBlockStatement.Comments);
 			CallAccept(ccIfBlockStatement.Statements);
 			CallAccept(ccIfBlockStatement.ElseIfBlockStatements);
 			CallAccept(ccIfBlockStatement.ElseBlockStatement);
@@ -858,9 +857,9 @@ namespace EVLAFEN.DejaVu
 			AcceptComments(end.Comments);
 		}
 
-		void VisitCCIf(Tree node, Expression expression, Location thenLocation, Location relativeThenLocation, IList<Comment> comments)
+		void VisitCCCondition(string keyword, Tree node, Expression expression, Location thenLocation, Location relativeThenLocation, IList<Comment> comments)
 		{
-			Key("#If", node.RelativeLocation, node);
+			Key(keyword, node.RelativeLocation, node);
 			CallAccept(expression);
 			if (thenLocation.IsValid)
 				Key("Then", relativeThenLocation, node);
@@ -876,19 +875,19 @@ namespace EVLAFEN.DejaVu
 
 		void ISyntaxTreeVisitor.Visit(CCElseIfBlockDeclaration ccElseIfBlockDeclaration)
 		{
-			End(ccElseIfBlockDeclaration.ElseIfStatement);
+			BlockPart(ccElseIfBlockDeclaration.ElseIfStatement);
 			AcceptComments(ccElseIfBlockDeclaration.Comments);
 			CallAccept(ccElseIfBlockDeclaration.Declarations);
 		}
 
 		void ISyntaxTreeVisitor.Visit(CCElseIfDeclaration ccElseIfDeclaration)
 		{
-			VisitCCElseIf(ccElseIfDeclaration, ccElseIfDeclaration.Expression, ccElseIfDeclaration.ThenLocation, ccElseIfDeclaration.RelativeThenLocation, ccElseIfDeclaration.Comments);
+			VisitCCCondition("#ElseIf", ccElseIfDeclaration, ccElseIfDeclaration.Expression, ccElseIfDeclaration.ThenLocation, ccElseIfDeclaration.RelativeThenLocation, ccElseIfDeclaration.Comments);
 		}
 
 		void ISyntaxTreeVisitor.Visit(CCElseBlockDeclaration ccElseBlockDeclaration)
 		{
-			End(ccElseBlockDeclaration.ElseDeclaration);
+			BlockPart(ccElseBlockDeclaration.ElseDeclaration);
 			AcceptComments(ccElseBlockDeclaration.Comments);
 			CallAccept(ccElseBlockDeclaration.Declarations);
 		}
@@ -924,28 +923,19 @@ namespace EVLAFEN.DejaVu
 
 		void ISyntaxTreeVisitor.Visit(CCElseIfBlockStatement ccElseIfBlockStatement)
 		{
-			End(ccElseIfBlockStatement.ElseIfStatement);
+			BlockPart(ccElseIfBlockStatement.ElseIfStatement);
 			AcceptComments(ccElseIfBlockStatement.Comments);
 			CallAccept(ccElseIfBlockStatement.Statements);
 		}
 
 		void ISyntaxTreeVisitor.Visit(CCElseIfStatement ccElseIfStatement)
 		{
-			VisitCCElseIf(ccElseIfStatement, ccElseIfStatement.Expression, ccElseIfStatement.ThenLocation, ccElseIfStatement.RelativeThenLocation, ccElseIfStatement.Comments);
-		}
-
-		void VisitCCElseIf(Tree node, Expression expression, Location thenLocation, Location relativeThenLocation, IList<Comment> comments)
-		{
-			Key("#ElseIf", node.RelativeLocation, node);
-			CallAccept(expression);
-			if (thenLocation.IsValid)
-				Key("Then", relativeThenLocation, node);
-			AcceptComments(comments);
+			VisitCCCondition("#ElseIf", ccElseIfStatement, ccElseIfStatement.Expression, ccElseIfStatement.ThenLocation, ccElseIfStatement.RelativeThenLocation, ccElseIfStatement.Comments);
 		}
 
 		void ISyntaxTreeVisitor.Visit(CCElseBlockStatement ccElseBlockStatement)
 		{
-			End(ccElseBlockStatement.ElseStatement);
+			BlockPart(ccElseBlockStatement.ElseStatement);
 			AcceptComments(ccElseBlockStatement.Comments);
 			CallAccept(ccElseBlockStatement.Statements);
 		}
@@ -1165,12 +1155,12 @@ namespace EVLAFEN.DejaVu
 			CallAccept(ifBlockStatement.Statements);
 			CallAccept(ifBlockStatement.ElseIfBlockStatements);
 			CallAccept(ifBlockStatement.ElseBlockStatement);
-			End(ifBlockStatement.EndStatement);
+			BlockPart(ifBlockStatement.EndStatement);
 		}
 
 		void ISyntaxTreeVisitor.Visit(ElseIfBlockStatement elseIfBlockStatement)
 		{
-			End(elseIfBlockStatement.ElseIfStatement);
+			BlockPart(elseIfBlockStatement.ElseIfStatement);
 			AcceptComments(elseIfBlockStatement.Comments);
 			CallAccept(elseIfBlockStatement.Statements);
 		}
@@ -1185,7 +1175,7 @@ namespace EVLAFEN.DejaVu
 
 		void ISyntaxTreeVisitor.Visit(ElseBlockStatement elseBlockStatement)
 		{
-			End(elseBlockStatement.ElseStatement);
+			BlockPart(elseBlockStatement.ElseStatement);
 			AcceptComments(elseBlockStatement.Comments);
 			CallAccept(elseBlockStatement.Statements);
 		}
@@ -1218,8 +1208,8 @@ namespace EVLAFEN.DejaVu
 			AcceptComments(selectStatement.Comments);
 			CallAccept(selectStatement.Statements);
 			CallAccept(selectStatement.CaseBlockStatements);
-			End(selectStatement.CaseElseBlockStatement);
-			End(selectStatement.EndStatement);
+			BlockPart(selectStatement.CaseElseBlockStatement);
+			BlockPart(selectStatement.EndStatement);
 		}
 
 		void ISyntaxTreeVisitor.Visit(CaseBlockStatement caseBlockStatement)
@@ -1289,7 +1279,7 @@ namespace EVLAFEN.DejaVu
 			CallAccept(block.Expression);
 			AcceptComments(block.Comments);
 			CallAccept(block.Statements);
-			End(endStatement);
+			BlockPart(endStatement);
 		}
 
 		void ISyntaxTreeVisitor.Visit(UsingBlockStatement usingBlockStatement)
@@ -1301,7 +1291,7 @@ namespace EVLAFEN.DejaVu
 				CallAccept(usingBlockStatement.VariableDeclarators);
 			AcceptComments(usingBlockStatement.Comments);
 			CallAccept(usingBlockStatement.Statements);
-			End(usingBlockStatement.EndStatement);
+			BlockPart(usingBlockStatement.EndStatement);
 		}
 
 		void ISyntaxTreeVisitor.Visit(TryBlockStatement tryBlockStatement)
@@ -1310,8 +1300,8 @@ namespace EVLAFEN.DejaVu
 			AcceptComments(tryBlockStatement.Comments);
 			CallAccept(tryBlockStatement.Statements);
 			CallAccept(tryBlockStatement.CatchBlockStatements);
-			End(tryBlockStatement.FinallyBlockStatement);
-			End(tryBlockStatement.EndStatement);
+			BlockPart(tryBlockStatement.FinallyBlockStatement);
+			BlockPart(tryBlockStatement.EndStatement);
 		}
 
 		void ISyntaxTreeVisitor.Visit(CatchBlockStatement catchBlockStatement)
@@ -1355,7 +1345,7 @@ namespace EVLAFEN.DejaVu
 			}
 			AcceptComments(doBlockStatement.Comments);
 			CallAccept(doBlockStatement.Statements);
-			End(doBlockStatement.EndStatement);
+			BlockPart(doBlockStatement.EndStatement);
 		}
 
 		void ISyntaxTreeVisitor.Visit(LoopStatement loopStatement)
@@ -1385,7 +1375,7 @@ namespace EVLAFEN.DejaVu
 			CallAccept(forBlockStatement.StepExpression);
 			AcceptComments(forBlockStatement.Comments);
 			CallAccept(forBlockStatement.Statements);
-			End(forBlockStatement.NextStatement);
+			BlockPart(forBlockStatement.NextStatement);
 		}
 
 		void ISyntaxTreeVisitor.Visit(ForEachBlockStatement forEachBlockStatement)
@@ -1400,7 +1390,7 @@ namespace EVLAFEN.DejaVu
 			CallAccept(forEachBlockStatement.CollectionExpression);
 			AcceptComments(forEachBlockStatement.Comments);
 			CallAccept(forEachBlockStatement.Statements);
-			End(forEachBlockStatement.NextStatement);
+			BlockPart(forEachBlockStatement.NextStatement);
 		}
 
 		void ISyntaxTreeVisitor.Visit(NextStatement nextStatement)
@@ -1485,8 +1475,7 @@ namespace EVLAFEN.DejaVu
 		{
 			CallAccept(qualifiedName.Qualifier);
 			Sym(".", qualifiedName.RelativeDotLocation, qualifiedName, qualifiedName.Qualifier != null);
-			if (qualifiedName.Name != null)
-				WriteName(qualifiedName.Name, _resolvable is TypeName ? WordType.Type : WordType.Normal, _resolvable ?? qualifiedName.Name, qualifiedName.Name.RelativeLocation, true);
+			WriteName(qualifiedName.Name, _resolvable is TypeName ? WordType.Type : WordType.Normal, _resolvable ?? qualifiedName.Name, qualifiedName.Name?.RelativeLocation ?? new Location(), true);
 		}
 
 		void ISyntaxTreeVisitor.Visit(ModifierCollection modifierCollection)
@@ -1646,14 +1635,14 @@ namespace EVLAFEN.DejaVu
 			CallAccept(qualifiedExpression.Qualifier);
 			// Inside With the dot may lead the statement; after a qualifier it is attached.
 			Sym(".", qualifiedExpression.RelativeDotLocation, qualifiedExpression, qualifiedExpression.Qualifier != null);
-			WriteName(qualifiedExpression.Name, WordType.Normal, _resolvable, qualifiedExpression.Name.RelativeLocation, true);
+			WriteName(qualifiedExpression.Name, WordType.Normal, _resolvable, qualifiedExpression.Name?.RelativeLocation ?? new Location(), true);
 		}
 
 		void ISyntaxTreeVisitor.Visit(DictionaryLookupExpression dictionaryLookupExpression)
 		{
 			CallAccept(dictionaryLookupExpression.Qualifier);
 			Sym("!", dictionaryLookupExpression.RelativeBangLocation, dictionaryLookupExpression, dictionaryLookupExpression.Qualifier != null);
-			WriteName(dictionaryLookupExpression.Name, WordType.Normal, _resolvable, dictionaryLookupExpression.Name.RelativeLocation, true);
+			WriteName(dictionaryLookupExpression.Name, WordType.Normal, _resolvable, dictionaryLookupExpression.Name?.RelativeLocation ?? new Location(), true);
 		}
 
 		void ISyntaxTreeVisitor.Visit(CallOrIndexExpression callOrIndexExpression)

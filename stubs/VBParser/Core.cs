@@ -201,39 +201,41 @@ namespace VBParser
         public override T CallFunction<T>(ISyntaxTreeCaller<T> caller) => caller.VisitCall(this);
     }
 
-    /// <summary>Items separated by commas: comma i follows item i.</summary>
-    public abstract class CommaDelimitedTreeCollection<T> : Tree, IEnumerable<T> where T : Tree
-    {
-        readonly IList<T> _items;
-
-        protected CommaDelimitedTreeCollection(TreeType type, IList<T> items, IList<Location> commaLocations, Span span) : base(type, span)
-        {
-            _items = AdoptAll(items);
-            CommaLocations = commaLocations == null ? new List<Location>() : new List<Location>(commaLocations);
-        }
-
-        public IList<Location> CommaLocations { get; private set; }
-        public int Count => _items.Count;
-        public T this[int index] => _items[index];
-        public IEnumerator<T> GetEnumerator() => _items.GetEnumerator();
-        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
-    }
-
-    /// <summary>Items separated by line ends or colons; ColonLocations holds every ':'.</summary>
-    public abstract class ColonDelimitedTreeCollection<T> : Tree, IEnumerable<T> where T : Tree
+    /// <summary>A node that holds a list of child nodes.</summary>
+    public abstract class TreeCollection<T> : Tree, IEnumerable<T> where T : Tree
     {
         protected readonly IList<T> Items;
 
-        protected ColonDelimitedTreeCollection(TreeType type, IList<T> items, IList<Location> colonLocations, Span span) : base(type, span)
+        protected TreeCollection(TreeType type, IList<T> items, Span span) : base(type, span)
         {
             Items = AdoptAll(items);
-            ColonLocations = colonLocations == null ? new List<Location>() : new List<Location>(colonLocations);
         }
 
-        public IList<Location> ColonLocations { get; private set; }
         public int Count => Items.Count;
         public T this[int index] => Items[index];
         public IEnumerator<T> GetEnumerator() => Items.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    /// <summary>Items separated by commas: comma i follows item i.</summary>
+    public abstract class CommaDelimitedTreeCollection<T> : TreeCollection<T> where T : Tree
+    {
+        protected CommaDelimitedTreeCollection(TreeType type, IList<T> items, IList<Location> commaLocations, Span span) : base(type, items, span)
+        {
+            CommaLocations = new List<Location>(commaLocations ?? new Location[0]);
+        }
+
+        public IList<Location> CommaLocations { get; }
+    }
+
+    /// <summary>Items separated by line ends or colons; ColonLocations holds every ':'.</summary>
+    public abstract class ColonDelimitedTreeCollection<T> : TreeCollection<T> where T : Tree
+    {
+        protected ColonDelimitedTreeCollection(TreeType type, IList<T> items, IList<Location> colonLocations, Span span) : base(type, items, span)
+        {
+            ColonLocations = new List<Location>(colonLocations ?? new Location[0]);
+        }
+
+        public IList<Location> ColonLocations { get; }
     }
 }
