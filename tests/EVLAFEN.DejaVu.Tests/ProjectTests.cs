@@ -99,6 +99,8 @@ namespace EVLAFEN.DejaVu.Tests
             Assert.Equal("System.Int32", len.Type.QualifiedName);
             Assert.Equal("Microsoft.VisualBasic.Strings", len.Member.Parent.QualifiedName);
             Assert.Equal("System.Double", Resolve("c.Area()").Type.QualifiedName);
+            Assert.Equal("System.Int32", Resolve("count").Type.QualifiedName);
+            Assert.Equal("System.Int32", Resolve("shapes.Count").Type.QualifiedName);
             var add = Assert.IsType<MemberCallResult>(Resolve("shapes.Add(c)"));
             Assert.Equal("System.Collections.Generic.List(Of Geometry.Shape)", add.Qualifier.Type.QualifiedName);
             var writeLine = Assert.IsType<MemberCallResult>(Resolve("Console.WriteLine(text)"));
