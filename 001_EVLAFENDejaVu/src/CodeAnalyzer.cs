@@ -61,6 +61,9 @@ namespace EVLAFEN.DejaVu
 				// after it has been replaced.
 				TypeSystem.ResolveStatusChanged -= TypeSystemResolveStatusChanged;
 			}
+			// The files' type lists are emptied so that they hold the new type system's types only.
+			foreach( var codeFile in CodeFiles )
+				codeFile.Types.Clear();
 			TypeSystem = new TypeSystem( Projects, TypeSystemResolveStatusChanged );
 		}
 

@@ -128,8 +128,9 @@ namespace EVLAFEN.DejaVu.GUI
 
 			Dispatcher.BeginInvoke(
 				new Action(UpdateFileTree));
+			// The earlier project's clones, substitutions and selected files go with its tabs.
 			Dispatcher.BeginInvoke(
-				new Action(ClearTabs));
+				new Action(() => { ClearEverything(); SubstitutionsList.ItemsSource = null; SelectedFileList.Items.Clear(); }));
 
 			SetStatus("Done...");
 			Dispatcher.BeginInvoke(

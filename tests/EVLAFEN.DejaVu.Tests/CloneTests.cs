@@ -139,6 +139,7 @@ namespace EVLAFEN.DejaVu.Tests
             Assert.Empty(errors);
             Assert.Contains(analyzer.TypeSystem.Types.Values.Single(t => t.Name == "Shop").Members, m => m.Name == "ExtractedMethod");
             Assert.Empty(Searcher(analyzer).Search(File(analyzer, "Shop.vb")));
+            Assert.Equal("Ledger", Searcher(analyzer).Search(File(analyzer, "Ledger.vb")).Single().Type.Name);
         }
 
         [Fact]
