@@ -232,12 +232,6 @@ namespace EVLAFEN.DejaVu.GUI
 			AddFileTreeItems(item, file, pathParts.Skip(1));
 		}
 
-		private void ClearTabs()
-		{
-			LeftFileTabs.Items.Clear();
-			RightFileTabs.Items.Clear();
-		}
-
 		public void HighLightMember(MemberDeclaration member)
 		{
 			// A constructed member is highlighted through its generic member, because that is the
