@@ -161,13 +161,13 @@ namespace EVLAFEN.DejaVu.GUI
         {
             foreach (var kv in _runs)
             {
-                // Refreshes the runs of nodes starting no more than 50 lines after the member. The
-                // loop stops at the first such node that starts more than 50 lines before it.
-                if (50 >= kv.Key.Span.Start.Line - aroundMember.Span.Start.Line)
+                // Refreshes the runs of nodes starting within 50 lines of the member. The loop stops
+                // at the first node that starts more than 50 lines after it.
+                if (50 >= aroundMember.Span.Start.Line - kv.Key.Span.Start.Line)
                 {
-                    kv.Value.ForEach(run => run.UpdateBackground());
-                    if (50 < aroundMember.Span.Start.Line - kv.Key.Span.Start.Line)
+                    if (50 < kv.Key.Span.Start.Line - aroundMember.Span.Start.Line)
                         break;
+                    kv.Value.ForEach(run => run.UpdateBackground());
                 }
             }
         }

@@ -118,13 +118,26 @@ namespace EVLAFEN.DejaVu.GUI
 				new Action(() => UpdateEnabledStates(true, false)));
 			SetStatus("Loading files...");
 
-			// Clearing first means only the newly opened project is loaded, never one on top of an
-			// earlier project.
-			Analyzer.Projects.Clear();
-			Analyzer.AddProject(fileName);
+			try
+			{
+				// Clearing first means only the newly opened project is loaded, never one on top of an
+				// earlier project.
+				Analyzer.Projects.Clear();
+				Analyzer.AddProject(fileName);
 
-			SetStatus("Parsing syntax...");
-			Analyzer.BuildASTs();
+				SetStatus("Parsing syntax...");
+				Analyzer.BuildASTs();
+			}
+			catch (Exception ex)
+			{
+				// A project file that can't be read or parsed leaves no project loaded, and the
+				// window leaves its loading state.
+				projectIsLoaded = false;
+				SetStatus("Could not open the project: " + ex.Message);
+				Dispatcher.BeginInvoke(
+					new Action(() => UpdateEnabledStates(false, false)));
+				return;
+			}
 
 			Dispatcher.BeginInvoke(
 				new Action(UpdateFileTree));
@@ -133,13 +146,10 @@ namespace EVLAFEN.DejaVu.GUI
 				new Action(() => { ClearEverything(); SubstitutionsList.ItemsSource = null; SelectedFileList.Items.Clear(); }));
 
 			SetStatus("Done...");
+			// Set before the final BeginInvoke is queued, so the queued UpdateEnabledStates reads it.
+			projectIsLoaded = true;
 			Dispatcher.BeginInvoke(
 				new Action(() => UpdateEnabledStates(false, false)));
-
-			// This is set after the final BeginInvoke has been queued, so the queued
-			// UpdateEnabledStates may still read false. In that case Apply and analyse stay
-			// disabled until the next state update.
-			projectIsLoaded = true;
 		}
 
 		private void UpdateFileTree()
@@ -478,7 +488,7 @@ namespace EVLAFEN.DejaVu.GUI
 
 				SetStatus("Done...");
 				// Clearing _searcher allows the next search to start. It is cleared from the
-				// worker thread, so CancelSearch after this point would hit null.
+				// worker thread, so CancelSearch after this point finds no search to stop.
 				_searcher = null;
 				ProgressBar.Dispatcher.BeginInvoke(new Action(() => ProgressBar.Visibility = Visibility.Collapsed));
 				ProgressList.Dispatcher.BeginInvoke(new Action(() => ProgressList.Visibility = Visibility.Collapsed));
@@ -549,7 +559,7 @@ namespace EVLAFEN.DejaVu.GUI
 
 		private void CancelSearch(object sender, RoutedEventArgs e)
 		{
-			_searcher.CancelSearch();
+			_searcher?.CancelSearch();
 		}
 
 		private void FindCodeClonesInProject(object sender, RoutedEventArgs e)
