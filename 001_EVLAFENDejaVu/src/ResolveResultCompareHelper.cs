@@ -15,12 +15,15 @@ namespace EVLAFEN.DejaVu
     {
         #region ResolveResults Dependancy
         /// <summary>
-        /// Dispatches on the runtime type of the substitution; a result type not listed here
-        /// throws, so each new ResolveResult subclass must be added both here and in
-        /// IsInterchangable.
+        /// Dispatches on the runtime type of the substitution; a null substitution, such as a
+        /// missing qualifier or an argument slot with no result, depends on nothing. A result type
+        /// not listed here throws, so each new ResolveResult subclass must be added both here and
+        /// in IsInterchangable.
         /// </summary>
         public static bool IsDependant(ResolveResult substitution, ResolveResult subject)
         {
+            if (substitution == null)
+                return false;
             // Each branch passes the cast value to the typed overload; "as" cannot yield null here
             // because the "is" test just succeeded.
             if (substitution is ArrayIndexResult)
@@ -53,8 +56,7 @@ namespace EVLAFEN.DejaVu
                 return IsDependant(substitution as ArgumentResult, subject);
             if (substitution is ParentheticalExpressionResult)
                 return IsDependant(substitution as ParentheticalExpressionResult, subject);
-            // Reached only for an unlisted result type, or when substitution is null, since "is"
-            // is false for null.
+            // Reached only for an unlisted result type.
             throw new Exception();
         }
 
@@ -67,8 +69,8 @@ namespace EVLAFEN.DejaVu
             if (first == null
                 || second == null)
                 return false;
-            // Each argument's ResolveResult is passed straight to the dispatcher, so a null entry
-            // reaches the final throw there instead of being skipped.
+            // Each argument's ResolveResult is passed straight to the dispatcher, which counts a
+            // null entry as no dependency.
             for (int i = 0; i < first.Count; i++)
                 if (IsDependant(first[i].ResolveResult, second))
                     return true;
@@ -80,8 +82,7 @@ namespace EVLAFEN.DejaVu
         /// </summary>
         public static bool IsDependant(ParentheticalExpressionResult first, ResolveResult second)
         {
-            // IsInterchangable calls GetType on the subject, so a null subject throws here rather
-            // than returning false.
+            // A null subject matches no result, so it gives false.
             if (IsInterchangable(first, second)
                 || IsDependant(first.OperandResult, second))
                 return true;
@@ -185,10 +186,13 @@ namespace EVLAFEN.DejaVu
         #region ResolveResult Interchange
         /// <summary>
         /// Results of different runtime types are never interchangeable, so every typed overload
-        /// below may assume both arguments share one type. A null on either side throws at GetType.
+        /// below may assume both arguments share one type. Two nulls, such as two missing
+        /// qualifiers, match each other; a null never matches a result.
         /// </summary>
         public static bool IsInterchangable(ResolveResult first, ResolveResult second)
         {
+            if (first == null || second == null)
+                return first == second;
             if (first.GetType() != second.GetType())
                 return false;
             if (first is ArrayIndexResult) 

@@ -77,11 +77,13 @@ namespace EVLAFEN.DejaVu
             else
                 _visitor.Visit(variableDeclarator);
 
-            // Names come first, then the type, then the arguments, which is the order they take in
-            // the declaration. Any part that is absent is null, and CallAccept skips it.
+            // Names come first, then the type, then the arguments and the initializer, which is the
+            // order they take in the declaration. Any part that is absent is null, and CallAccept
+            // skips it.
             CallAccept(variableDeclarator.VariableNames);
             CallAccept(variableDeclarator.VariableType);
             CallAccept(variableDeclarator.Arguments);
+            CallAccept(variableDeclarator.Initializer);
         }
 
         void ISyntaxTreeVisitor.Visit(StructureDeclaration structureDeclaration)

@@ -159,5 +159,25 @@ namespace EVLAFEN.DejaVu.Tests
             Assert.Null(matcher.Match(sell[0], buy[0], file, file));
             Assert.Null(matcher.Match(sell[1], buy[2], file, file));
         }
+
+        [Fact]
+        public void TellsReadsFromWritesInOperatorsInitializersAndCompoundAssignments()
+        {
+            var analyzer = new CodeAnalyzer();
+            analyzer.AddProject(Path.Combine(AppContext.BaseDirectory, "Data", "Dependencies", "Dependencies.vbproj"));
+            analyzer.BuildASTs();
+            var clones = Searcher(analyzer).Search();
+
+            // "Not lit" only reads lit, so lit is passed in.
+            var lamp = clones.Single(c => c.Type.Name == "Lamp");
+            Assert.Equal("lit", lamp.Parameters.Single().Name);
+            Assert.Equal("ExtractedMethod(lit)", lamp.LeftReplacementToString);
+            // "-_level" and "Dim copy = _level + ..." only read _level, so "_level * 2" can be
+            // passed in; "_n += 1" writes _n, so "_n * 2" cannot.
+            Assert.Equal(new[] { "Gauge", "Lamp", "Meter" }, clones.Select(c => c.Type.Name).OrderBy(n => n));
+            Assert.Equal("ExtractedMethod(_level * 2, name)", clones.Single(c => c.Type.Name == "Meter").LeftReplacementToString);
+            // The call in an initializer is resolved like any other.
+            Assert.Contains("Expression \"Twice(1)\"", analyzer.SerializeVariables(analyzer.CodeFiles.Single()));
+        }
     }
 }

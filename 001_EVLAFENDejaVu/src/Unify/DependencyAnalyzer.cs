@@ -805,7 +805,7 @@ namespace EVLAFEN.DejaVu.Unify
 
         private Usage IsWrittenBeforeReadInBuildInUnaryOperatorResult(BuildInUnaryOperatorResult statement, MemberDeclaration variable, CodeFile codeFile, bool directlyIsWrite)
         {
-            return IsWrittenBeforeReadInResolveResult(statement.Operand, variable, codeFile, true);
+            return IsWrittenBeforeReadInResolveResult(statement.Operand, variable, codeFile, directlyIsWrite);
         }
 
         private Usage IsWrittenBeforeReadInEnumerationMemberResult(EnumerationMemberResult statement, MemberDeclaration variable, CodeFile codeFile, bool directlyIsWrite)

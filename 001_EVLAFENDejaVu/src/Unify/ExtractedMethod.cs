@@ -418,7 +418,7 @@ namespace EVLAFEN.DejaVu.Unify
             var replacement = new List<Tree>();
 
             var methodName = new SimpleNameExpression(new SimpleName("ExtractedMethod", TypeCharacter.None, false, new Span()), new Span());
-            var arguments = methodArguments.Select(a => new Argument(null, new Location(), a.Tree.Copy() as Expression, new Span()) as ArgumentBase).ToList();
+            var arguments = methodArguments.Select(a => new Argument(null, new Location(), a.Tree is SimpleName ? new SimpleNameExpression(a.Tree.Copy() as SimpleName, new Span()) : a.Tree.Copy() as Expression, new Span()) as ArgumentBase).ToList();
             // A separator location is given for every argument after the first.
             var argumentCollection = new ArgumentCollection(arguments, arguments.Skip(1).Select(a => new Location(1, 0, 1)).ToList(), new Location(1, 1, 1), new Span());
             Expression assignedVariable = null;

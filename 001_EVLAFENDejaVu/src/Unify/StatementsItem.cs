@@ -56,14 +56,15 @@ namespace EVLAFEN.DejaVu.Unify
 		}
 		
 		/// <summary>
-		/// Every statement starts its own path, so a collection of n statements adds up to n runs
-		/// per depth, about n squared items in all.
+		/// Every statement but a comment block starts its own path, so a collection of n statements
+		/// adds up to n runs per depth, about n squared items in all.
 		/// </summary>
 		public void Populate( StatementCollection collection )
 		{
 			for( var i = 0; i < collection.Count; ++i )
 			{
-				PopulateChild( collection, i, i );
+				if( collection[i].Type != TreeType.CommentBlock )
+					PopulateChild( collection, i, i );
 			}
 		}
 		

@@ -125,13 +125,14 @@ namespace EVLAFEN.DejaVu.Unify
 		}
 
 		/// <summary>
-		/// Both sides count as reads, so the target of a compound assignment is recorded as
-		/// retrieved but never as assigned.
+		/// Both sides count as reads, and the target is also written, so it is recorded as both
+		/// retrieved and assigned.
 		/// </summary>
 		private Dependancy GetDependanciesFromCompoundAssignmentStatement(CompoundAssignmentStatement statement, CodeFile codefile)
 		{
 			var dependancy = new Dependancy();
 			dependancy.Combine(GetDependanciesFromExpression(statement.TargetExpression, codefile, false));
+			dependancy.Combine(GetDependanciesFromExpression(statement.TargetExpression, codefile, true));
 			dependancy.Combine(GetDependanciesFromExpression(statement.SourceExpression, codefile, false));
 			return dependancy;
 		}
@@ -226,8 +227,8 @@ namespace EVLAFEN.DejaVu.Unify
 		{
 			var dependancy = new Dependancy();
 			var resolvedResult = this.ExpressionTypeCache.ResolveType(statement.VariableType, codefile);
-			// The initializer expression is walked with the write flag set, so variables it reads
-			// land in the assigned list.
+			// The initializer expression is only read, so variables it reads land in the retrieved
+			// list.
 			dependancy.Combine(GetDependanciesFromInitializer(statement.Initializer, codefile));
 			dependancy.Combine(GetDependanciesFromArgumentCollection(statement.Arguments, codefile));
 			dependancy.Combine(GetDependanciesFrom(resolvedResult, codefile, true));
@@ -301,7 +302,7 @@ namespace EVLAFEN.DejaVu.Unify
 		{
 			var expressionInitializer = statement as ExpressionInitializer;
 			var resolvedResult = this.ExpressionTypeCache.ResolveType(expressionInitializer.Expression, codefile);
-			return GetDependanciesFrom(resolvedResult, codefile, true);
+			return GetDependanciesFrom(resolvedResult, codefile, false);
 		}
 
 		private Dependancy GetDependanciesFromWhileStatement(WhileBlockStatement statement, CodeFile codefile)
@@ -463,8 +464,8 @@ namespace EVLAFEN.DejaVu.Unify
 		private Dependancy GetDependanciesFromBuildInUnaryOperatorResult(BuildInUnaryOperatorResult statement, CodeFile codefile, bool directlyIsWrite)
 		{
 			
-			// The operand is always passed as written, whatever flag the caller gave.
-			return GetDependanciesFrom(statement.Operand, codefile, true);
+			// The operand keeps the flag the caller gave.
+			return GetDependanciesFrom(statement.Operand, codefile, directlyIsWrite);
 		}
 
 		private Dependancy GetDependanciesFromEnumerationMemberResult(EnumerationMemberResult statement, CodeFile codefile, bool directlyIsWrite)
