@@ -187,7 +187,8 @@ namespace EVLAFEN.DejaVu
         #region  Helpers
         /// <summary>
         /// Matches one method pair by aligning each start offset in the first against the start of
-        /// the second, then keeps only non-overlapping longest candidates.
+        /// the second (and, for two different methods, the start of the first against each offset
+        /// in the second), then keeps only non-overlapping longest candidates.
         /// </summary>
         List<ExtractedMethod> GetUnifyMatchesFromStatementCollections(SignatureDeclaration first, SignatureDeclaration second, MatchSearcherProgressItem progressItem, TypeDeclaration type)
         {
@@ -212,6 +213,13 @@ namespace EVLAFEN.DejaVu
                 }
                 var matches = GetUnifyMatchesFromStatementCollections(firstStatements,secondStatements,first.CodeFile, second.CodeFile, firstStartOffset, secondStartIndex);
                 result.AddRange(ToStatementCollectionResults(matches, firstStatements, secondStatements, maxOffset,usageAnalyzer, type));
+            }
+            // Two different methods are visited once, so the start of the first is also aligned
+            // against each later start offset of the second.
+            for (int secondStartOffset = 1; firstStatements != secondStatements && secondStartOffset < secondStatements.Count && !_cancelSearch; secondStartOffset++)
+            {
+                var matches = GetUnifyMatchesFromStatementCollections(firstStatements,secondStatements,first.CodeFile, second.CodeFile, 0, secondStartOffset);
+                result.AddRange(ToStatementCollectionResults(matches, firstStatements, secondStatements, secondStatements.Count,usageAnalyzer, type));
             }
 
             return RemoveOverlappingClones(result);

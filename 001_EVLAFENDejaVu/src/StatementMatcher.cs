@@ -136,6 +136,12 @@ namespace EVLAFEN.DejaVu
 
         private MatchResult MatchCatchBlockStatement(CatchBlockStatement first, CatchBlockStatement second, CodeFile firstCodeFile, CodeFile secondCodeFile)
         {
+            // The copied catch clause stays the first side's, so both must catch the same type.
+            if (this.MatchResolveResult(ExpressionTypeCache.ResolveType(first.CatchStatement.ExceptionType, firstCodeFile), ExpressionTypeCache.ResolveType(second.CatchStatement.ExceptionType, secondCodeFile), firstCodeFile, secondCodeFile, false) == null)
+            {
+                return null;
+            }
+
             var statementsResult = this.MatchStatements(first.Statements, second.Statements, firstCodeFile, secondCodeFile);
             if (statementsResult == null)
             {
@@ -151,6 +157,12 @@ namespace EVLAFEN.DejaVu
 
         private MatchResult MatchSelectBlockStatement(SelectBlockStatement first, SelectBlockStatement second, CodeFile firstCodeFile, CodeFile secondCodeFile)
         {
+            var expressionResult = this.MatchExpression(first.Expression, second.Expression, firstCodeFile, secondCodeFile);
+            if (expressionResult == null)
+            {
+                return null;
+            }
+
             var caseBlockStatementsResult = this.MatchStatements(first.CaseBlockStatements, second.CaseBlockStatements, firstCodeFile, secondCodeFile);
             if (caseBlockStatementsResult == null)
             {
@@ -159,9 +171,12 @@ namespace EVLAFEN.DejaVu
 
             MatchResult caseElseBlockResult = null;
             CaseElseBlockStatement caseElseBlockStatement = null;
-            // A Case Else on only one side makes MatchCaseElseBlockStatement dereference null;
-            // matching only works when both sides have one or neither does.
-            if (first.CaseElseBlockStatement != null || second.CaseElseBlockStatement != null)
+            // A Case Else on only one side fails the match.
+            if (first.CaseElseBlockStatement == null ^ second.CaseElseBlockStatement == null)
+            {
+                return null;
+            }
+            if (first.CaseElseBlockStatement != null)
             {
                 caseElseBlockResult = this.MatchCaseElseBlockStatement(first.CaseElseBlockStatement, second.CaseElseBlockStatement, firstCodeFile, secondCodeFile);
                 if (caseElseBlockResult == null)
@@ -173,10 +188,12 @@ namespace EVLAFEN.DejaVu
             }
 
             var selectBlockStatement = first.Copy() as SelectBlockStatement;
+            selectBlockStatement.Expression = expressionResult.ExtractedTree as Expression;
             selectBlockStatement.CaseBlockStatements = caseBlockStatementsResult.ExtractedTree as StatementCollection;
             selectBlockStatement.CaseElseBlockStatement = caseElseBlockStatement;
 
             var selectBlockResult = new MatchResult(selectBlockStatement, first, second, firstCodeFile, secondCodeFile, false);
+            selectBlockResult.Combine(expressionResult);
             selectBlockResult.Combine(caseBlockStatementsResult);
             selectBlockResult.Combine(caseElseBlockResult);
             return selectBlockResult;
@@ -359,8 +376,12 @@ namespace EVLAFEN.DejaVu
 
             MatchResult finallyBlockResult = null;
             FinallyBlockStatement finallyBlockStatement = null;
-            // Same shape as Case Else: one missing Finally makes the call below dereference null.
-            if (first.FinallyBlockStatement != null || second.FinallyBlockStatement != null)
+            // Same shape as Case Else: a Finally on only one side fails the match.
+            if (first.FinallyBlockStatement == null ^ second.FinallyBlockStatement == null)
+            {
+                return null;
+            }
+            if (first.FinallyBlockStatement != null)
             {
                 finallyBlockResult = this.MatchFinallyBlockStatement(first.FinallyBlockStatement, second.FinallyBlockStatement, firstCodeFile, secondCodeFile);
                 if (finallyBlockResult == null)

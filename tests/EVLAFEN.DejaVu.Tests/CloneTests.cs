@@ -179,5 +179,38 @@ namespace EVLAFEN.DejaVu.Tests
             // The call in an initializer is resolved like any other.
             Assert.Contains("Expression \"Twice(1)\"", analyzer.SerializeVariables(analyzer.CodeFiles.Single()));
         }
+
+        static CodeAnalyzer OpenMatching()
+        {
+            var analyzer = new CodeAnalyzer();
+            analyzer.AddProject(Path.Combine(AppContext.BaseDirectory, "Data", "Matching", "Matching.vbproj"));
+            analyzer.BuildASTs();
+            return analyzer;
+        }
+
+        [Fact]
+        public void ComparesSelectedExpressionsCatchTypesAndOneSidedCaseElseOrFinally()
+        {
+            var analyzer = OpenMatching();
+            var file = analyzer.CodeFiles.Single();
+            var s = ExtractedMethod.GetNodes<SubDeclaration>(file.Tree).First().Statements.Where(t => !(t is EmptyStatement)).ToList();
+            var matcher = new StatementMatcher(new ExpressionTypeCache(analyzer.TypeSystem));
+
+            // Case Else, then Finally, on one side only; Select on y against x; Catch of different types.
+            Assert.Null(matcher.Match(s[0], s[1], file, file));
+            Assert.Null(matcher.Match(s[3], s[4], file, file));
+            Assert.Equal(new[] { "y" }, matcher.Match(s[1], s[2], file, file).Substitutions.Select(u => TreeSerializer.SerializeToString(u.First)));
+            Assert.Null(matcher.Match(s[4], s[5], file, file));
+        }
+
+        [Fact]
+        public void FindsABlockThatStartsLaterInTheSecondMethod()
+        {
+            var analyzer = OpenMatching();
+            var clone = Searcher(analyzer).Search(analyzer.TypeSystem.Types.Values.Where(t => t.Name == "Tally").ToList()).Single();
+
+            Assert.Equal(39, clone.UnifyResult.FirstOriginalTrees.First().Span.Start.Line);
+            Assert.Equal(47, clone.UnifyResult.SecondOriginalTrees.First().Span.Start.Line);
+        }
     }
 }
