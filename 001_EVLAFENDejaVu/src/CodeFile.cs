@@ -25,14 +25,12 @@ namespace EVLAFEN.DejaVu
             // The path is resolved through the project here, so the project must be non-null. Save
             // later writes to the same place.
             Content = File.ReadAllText(Project.GetAbsolutePath(path));
-            // Only this constructor creates Types. An object built with the parameterless
-            // constructor has no list until one is assigned, so AddType cannot run on it.
-            Types = new List<TypeDeclaration>();
         }
 
         public CodeFile()
         {
             Imports = new List<Import>();
+            Types = new List<TypeDeclaration>();
         }
 
         public List<Import> Imports { get; private set; }

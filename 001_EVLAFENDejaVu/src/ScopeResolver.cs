@@ -187,8 +187,8 @@ namespace EVLAFEN.DejaVu
 
 
         /// <summary>
-        /// Returns to the enclosing scope. It has to follow a matching StartNewSubScope or
-        /// MoveToScope, or the current scope drifts above where the walk actually is.
+        /// Returns to the enclosing scope. It has to follow a matching StartNewSubScope, or the
+        /// current scope drifts above where the walk actually is.
         /// </summary>
         private void EndSubScope()
         {
@@ -502,7 +502,9 @@ namespace EVLAFEN.DejaVu
 
             VisitGenericBlock(structureDeclaration);
 
-            EndSubScope();
+            // A reused scope's parent may be another file's namespace, so the walk returns to the
+            // scope recorded for the declaration.
+            _currentScope = GetScope(structureDeclaration);
         }
 
 
@@ -628,7 +630,8 @@ namespace EVLAFEN.DejaVu
 
             VisitGenericBlock(classDeclaration);
 
-            EndSubScope();
+            // As for structures, the walk returns to the scope recorded for the declaration.
+            _currentScope = GetScope(classDeclaration);
         }
 
 
@@ -1685,6 +1688,8 @@ namespace EVLAFEN.DejaVu
         void ISyntaxTreeVisitor.Visit(CustomEventDeclaration customEventDeclaration)
         {
             SetScope(customEventDeclaration);
+            // A custom event is a named Member scope, as a property is.
+            StartNewSubScope(ScopeType.Member);
 
             DoQualifiedNameStep(customEventDeclaration.Name);
 
@@ -1696,6 +1701,8 @@ namespace EVLAFEN.DejaVu
             AcceptComments(customEventDeclaration);
             CallAccept(customEventDeclaration.Accessors);
             CallAccept(customEventDeclaration.EndDeclaration);
+
+            EndSubScope();
         }
 
 

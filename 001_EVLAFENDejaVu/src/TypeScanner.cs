@@ -177,10 +177,9 @@ namespace EVLAFEN.DejaVu {
             SetShadows(moduleType, moduleDeclaration.Modifiers);
 
             moduleType.Parent = moduleScope.GetScopeType();
-            // The module's return value from AddType is ignored, so the registry entry and
-            // moduleType differ if a matching type was already registered. ASTNodes and File below
-            // are then set only on the local object.
-            TypeSystem.AddType(moduleType);
+            // AddType returns the registered module when a part of a partial module was already
+            // registered, so ASTNodes, File and the scope below go to that one.
+            moduleType = TypeSystem.AddType(moduleType) as Types.ModuleDeclaration;
             moduleType.ASTNodes.Add(moduleDeclaration);
             moduleType.File = _codeFile;
 
@@ -201,10 +200,10 @@ namespace EVLAFEN.DejaVu {
 
             ExtractTypeParameterTypes (interfaceDeclaration, interfaceType);
 
-            // The interface's return value from AddType is ignored, as for modules. The parent and
-            // type parameters are set before this call so that they travel with the object passed
-            // in.
-            TypeSystem.AddType(interfaceType);
+            // The registered interface is used, as for modules. The parent and type parameters are
+            // set before this call so that they travel with the object passed in when it is the
+            // first part.
+            interfaceType = TypeSystem.AddType(interfaceType) as Types.InterfaceDeclaration;
             interfaceType.ASTNodes.Add(interfaceDeclaration);
             interfaceType.File = _codeFile;
 
@@ -226,8 +225,8 @@ namespace EVLAFEN.DejaVu {
             // without an Inherits clause.
             enumType.Bases.Add (TypeSystem.IntrinsicTypeResolver.EnumType);
 
-            // The enum's return value from AddType is ignored, as for modules. Bases already holds
-            // the intrinsic enum type when it is registered.
+            // The enum's return value from AddType is ignored. Bases already holds the intrinsic
+            // enum type when it is registered.
             TypeSystem.AddType(enumType);
             enumType.ASTNodes.Add(enumDeclaration);
             enumType.File = _codeFile;

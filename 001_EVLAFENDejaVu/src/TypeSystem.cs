@@ -201,7 +201,10 @@ namespace EVLAFEN.DejaVu
             {
                 // The element type is resolved first, and each array level is then wrapped around
                 // it in turn.
-                return GetArrayType(arrayType, GetType(typeName, qualifiedPath, codeFile, createIfNonExisting).Type, qualifiedPath, codeFile, createIfNonExisting);
+                ResolveResult resolveResult = GetType(typeName, qualifiedPath, codeFile, createIfNonExisting);
+                if (resolveResult == null)
+                    return null;
+                return GetArrayType(arrayType, resolveResult.Type, qualifiedPath, codeFile, createIfNonExisting);
             }
         }
 
@@ -232,7 +235,7 @@ namespace EVLAFEN.DejaVu
             ArrayTypeDeclaration outp = GetArrayType(guid, rank, qualifiedPath, elementType, createIfNonExisting);
             arrayType = arrayType.ElementTypeName as ArrayTypeName;
 
-            while (arrayType != null)
+            while (arrayType != null && outp != null)
             {
                 rank = arrayType.Arguments.Count;
                 ArrayTypeDeclaration type = GetArrayType(guid, rank, qualifiedPath, outp, createIfNonExisting);
@@ -274,11 +277,19 @@ namespace EVLAFEN.DejaVu
         {
             int rank = typeName.TypeArguments.Count;
             ResolveResult genericType = GetGenericType(typeName, rank, qualifiedPath, GetScope(typeName).GetScopeType(), codeFile);
+            if (genericType == null)
+                return null;
             List<TypeDeclaration> typeArguments = new List<TypeDeclaration>();
             // Type arguments are always resolved with createIfNonExisting set to true, whatever
-            // the caller passed, so nested constructed or array arguments get registered.
+            // the caller passed, so nested constructed or array arguments get registered. A
+            // construction with an argument that cannot be resolved is not resolved either.
             foreach (TypeName arg in typeName.TypeArguments)
-                typeArguments.Add(GetType(arg, qualifiedPath, codeFile, true).Type);
+            {
+                ResolveResult typeArgument = GetType(arg, qualifiedPath, codeFile, true);
+                if (typeArgument == null)
+                    return null;
+                typeArguments.Add(typeArgument.Type);
+            }
             // A candidate construction is built first just to compute its key. If a construction
             // with that key is already registered, that shared instance is returned, so equal
             // constructions stay a single object.
@@ -406,7 +417,7 @@ namespace EVLAFEN.DejaVu
             // The alias must match as a whole name segment: with alias "IO", the name "IOX" is
             // rejected, while "IO" and "IO.File" are accepted. An alias alone resolves to the
             // imported namespace itself.
-            if (!name.StartsWith(import.Alias))
+            if (!name.StartsWith(import.Alias, StringComparison.OrdinalIgnoreCase))
                 return null;
             string aliasLess = name.Substring(import.Alias.Length);
             if (aliasLess.Length != 0 && !aliasLess.StartsWith("."))

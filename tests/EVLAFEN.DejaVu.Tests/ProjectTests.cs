@@ -155,5 +155,29 @@ namespace EVLAFEN.DejaVu.Tests
             Assert.Empty(Directory.GetFileSystemEntries(elsewhere));
             Directory.Delete(copy, true);
         }
+
+        [Fact]
+        public void OpensPartialTypesInSeveralFilesCustomEventsAndUnresolvableTypes()
+        {
+            var analyzer = Open(Path.Combine(AppContext.BaseDirectory, "Data", "Scopes", "Scopes.vbproj"));
+            IEnumerable<string> Members(string type) => Type(analyzer, type).Members.Select(m => m.Name);
+
+            Assert.Equal(new[] { "Twice", "Half" }, Members("Scopes.Helpers"));
+            Assert.Same(Type(analyzer, "Scopes.Helpers"), File(analyzer, "Helpers2.vb").Types[0]);
+            Assert.Equal(new[] { "Run", "Halt" }, Members("Scopes.IHelper"));
+            Assert.Equal(new[] { "Id", "Total" }, Members("Scopes.Shop.Orders.Order"));
+            Assert.IsType<ClassDeclaration>(Type(analyzer, "Scopes.Shop.Customer"));
+            Assert.Equal(new[] { "_handlers", "Changed", "Wrap", "Pair", "Use" }, Members("Scopes.Widget").Distinct());
+
+            var file = File(analyzer, "Widget.vb");
+            var cache = new ExpressionTypeCache(analyzer.TypeSystem);
+            var nodes = ExtractedMethod.GetNodes<Tree>(file.Tree).ToList();
+            string Resolve(string text) => cache.ResolveType(nodes.Last(n => TreeSerializer.SerializeToString(n) == text), file).Type.QualifiedName;
+            Assert.Equal("System.Collections.Generic.List(Of System.Int32)", Resolve("Wrap(3)"));
+            Assert.Equal("System.String()", Resolve("Pair(\"a\")"));
+            Assert.Equal("System.Type", Resolve("GetType(Missing.Thing(Of Integer))"));
+            Assert.Equal("System.Type", Resolve("GetType(List(Of NoSuchType))"));
+            Assert.Equal("System.Type", Resolve("GetType(Widget()())"));
+        }
     }
 }

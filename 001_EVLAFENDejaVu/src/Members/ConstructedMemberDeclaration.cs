@@ -29,13 +29,13 @@ namespace EVLAFEN.DejaVu.Members
 		public List<TypeDeclaration> TypeArguments { get; private set; }
 		void UpdateType ()
 		{
-			// Only a bare type parameter of this member is substituted in the return type; a
-			// constructed or array return type is kept as declared.
+			// A bare type parameter of this member is substituted here; a constructed or array
+			// return type is rebuilt as the parameter types are.
 			if (GenericMember.Type is TypeParameter
 			    && GenericMember.TypeParameters.Contains (GenericMember.Type as TypeParameter))
 				Type = TypeArguments [GenericMember.TypeParameters.IndexOf (GenericMember.Type as TypeParameter)];
 			else
-				Type = GenericMember.Type;
+				Type = ReplaceTypeParameters (GenericMember.Type);
 		}
 
 		void UpdateParameterTypes ()
