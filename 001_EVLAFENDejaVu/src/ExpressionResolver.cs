@@ -583,10 +583,11 @@ namespace EVLAFEN.DejaVu
         private ArgumentType GetArgumentType(ArgumentBase argument, CodeFile codeFile)
         {
             var result = GetTypeFromArgument(argument, codeFile);
+            var expressionResult = result is ArgumentResult ? (result as ArgumentResult).ExpressionResult : result;
             return new ArgumentType
                        {
                            ResolveResult = result,
-                           IsLiteral0 = result is LiteralTypeResult && (result as LiteralTypeResult).ScannedLiteral == "0",
+                           IsLiteral0 = expressionResult is LiteralTypeResult && (expressionResult as LiteralTypeResult).ScannedLiteral == "0",
                            Name = argument is Argument && (argument as Argument).Name != null ? (argument as Argument).Name.Name : ""
                        };
         }
@@ -1081,7 +1082,7 @@ namespace EVLAFEN.DejaVu
 
                 var firstType = firstMember.Parent;
                 var secondType = secondMember.Parent;
-                if (IsLessGenericWithRespectToTypeParameters(arguments, firstConstructedMethod, secondConstructedMethod, firstConstructedMethod.GenericMember.TypeParameters, secondConstructedMethod.GenericMember.TypeParameters))
+                if (IsLessGenericWithRespectToTypeParameters(arguments, firstConstructedMethod, secondConstructedMethod, (firstType as GenericTypeDeclaration).TypeParameters, (secondType as GenericTypeDeclaration).TypeParameters))
                     return true;
                 return false;
             }
@@ -1591,10 +1592,10 @@ namespace EVLAFEN.DejaVu
                 }
 
                 // An omitted argument, as in "F(1, , 3)", is allowed only where the parameter at
-                // that position is Optional.
+                // that position exists and is Optional.
                 if (argumentTypes[parameterIndex].Type is EmptyArgumentType)
                 {
-                    if (!signatureDeclaration.ParameterTypes [parameterIndex].IsOptional)
+                    if (signatureDeclaration.ParameterTypes.Count <= parameterIndex || !signatureDeclaration.ParameterTypes [parameterIndex].IsOptional)
                         return false;
                     parameterIndex++;
                     continue;
@@ -1706,7 +1707,8 @@ namespace EVLAFEN.DejaVu
         /// </summary>
         private bool IsArgumentAFittingConstantExpression(ArgumentType argument, TypeDeclaration parameterType)
         {
-            var resolveResult = argument.ResolveResult;
+            // A call argument is wrapped in an ArgumentResult, which is never constant itself.
+            var resolveResult = argument.ResolveResult is ArgumentResult ? (argument.ResolveResult as ArgumentResult).ExpressionResult : argument.ResolveResult;
             if (!resolveResult.IsConstant)
                 return false;
             if (parameterType == IntrinsicTypeResolver.SByteType)

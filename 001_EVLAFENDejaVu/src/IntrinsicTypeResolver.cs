@@ -1044,12 +1044,11 @@ namespace EVLAFEN.DejaVu
                                                                                                     
         SetOpConValue(_intDivisionOperationConversionTable, SingleName,  SingleName,   Int64Name);   // Long            | Single     Single
         SetOpConValue(_intDivisionOperationConversionTable, SingleName,  DoubleName,   Int64Name);   // Long            | Single     Double
-        // These two String pairs give Double where the other non-integral pairs give Long.
-        SetOpConValue(_intDivisionOperationConversionTable, SingleName,  StringName,   DoubleName);  // Double          | Single     String
+        SetOpConValue(_intDivisionOperationConversionTable, SingleName,  StringName,   Int64Name);   // Long            | Single     String
         SetOpConValue(_intDivisionOperationConversionTable, SingleName,  ObjectName,   ObjectName);   // Object          | Single     Object
 
         SetOpConValue(_intDivisionOperationConversionTable, DoubleName,  DoubleName  , Int64Name);   // Long            | Double     Double
-        SetOpConValue(_intDivisionOperationConversionTable, DoubleName,  StringName,   DoubleName);  // Double          | Double     String
+        SetOpConValue(_intDivisionOperationConversionTable, DoubleName,  StringName,   Int64Name);   // Long            | Double     String
         SetOpConValue(_intDivisionOperationConversionTable, DoubleName,  ObjectName,   ObjectName);  // Object          | Double     Object
                                                                                                     
         SetOpConValue(_intDivisionOperationConversionTable, StringName,  StringName,   Int64Name  ); // Long            | String     String
@@ -1486,13 +1485,11 @@ namespace EVLAFEN.DejaVu
                                                                                                
         SetOpConValue(_andOrXorOperationConversionTable, SingleName, SingleName, Int64Name);  // Long            | Single     Single
         SetOpConValue(_andOrXorOperationConversionTable, SingleName, DoubleName, Int64Name);  // Long            | Single     Double
-        // Single with String and Double with String give Double, while other non-integral pairs
-        // give Long.
-        SetOpConValue(_andOrXorOperationConversionTable, SingleName, StringName, DoubleName); // Double          | Single     String
+        SetOpConValue(_andOrXorOperationConversionTable, SingleName, StringName, Int64Name);  // Long            | Single     String
         SetOpConValue(_andOrXorOperationConversionTable, SingleName, ObjectName, ObjectName); // Object          | Single     Object
 
         SetOpConValue(_andOrXorOperationConversionTable, DoubleName, DoubleName  , Int64Name); // Long            | Double     Double
-        SetOpConValue(_andOrXorOperationConversionTable, DoubleName, StringName,   DoubleName);// Double          | Double     String
+        SetOpConValue(_andOrXorOperationConversionTable, DoubleName, StringName,   Int64Name); // Long            | Double     String
         SetOpConValue(_andOrXorOperationConversionTable, DoubleName, ObjectName,   ObjectName);// Object          | Double     Object
                                                                                                
         // String And String gives Long.

@@ -179,5 +179,20 @@ namespace EVLAFEN.DejaVu.Tests
             Assert.Equal("System.Type", Resolve("GetType(List(Of NoSuchType))"));
             Assert.Equal("System.Type", Resolve("GetType(Widget()())"));
         }
+
+        [Fact]
+        public void ResolvesCallsOnConstantAndOmittedArguments()
+        {
+            var analyzer = Open(Path.Combine(AppContext.BaseDirectory, "Data", "Operators", "Operators.vbproj"));
+            var file = File(analyzer, "Operators.vb");
+            var cache = new ExpressionTypeCache(analyzer.TypeSystem);
+            var nodes = ExtractedMethod.GetNodes<Tree>(file.Tree).ToList();
+            ResolveResult Resolve(string text) => cache.ResolveType(nodes.Last(n => TreeSerializer.SerializeToString(n) == text), file);
+
+            // 7 / 2 is 3.5: it fits Single, not Integer.
+            Assert.Equal("System.Single", Resolve("F(7 / 2)").Type.QualifiedName);
+            Assert.Equal("System.String", Resolve("G(1, )").Type.QualifiedName);
+            Assert.Equal("Operators.Kind", Resolve("H(0)").Type.QualifiedName);
+        }
     }
 }

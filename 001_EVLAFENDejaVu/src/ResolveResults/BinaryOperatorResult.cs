@@ -59,13 +59,13 @@ namespace EVLAFEN.DejaVu.ResolveResults
         }
             
         /// <summary>
-        /// Equal operand kinds pass through. Mixing floating point with integral gives floating
-        /// point. Division of any other mix also gives floating point, and everything else gives
-        /// None.
+        /// Equal operand kinds pass through, except under division. Mixing floating point with
+        /// integral gives floating point. Division of any other operands also gives floating point,
+        /// and everything else gives None.
         /// </summary>
         private ConstantType GetConstantType()
         {
-            if (LeftOperand.ConstantType == RightOperand.ConstantType)
+            if (LeftOperand.ConstantType == RightOperand.ConstantType && OperatorType != OperatorType.Division)
             {
                 return LeftOperand.ConstantType;
             }
@@ -128,23 +128,19 @@ namespace EVLAFEN.DejaVu.ResolveResults
 			}
 		}
 
-		/// <summary>
-		/// SignedIntegralValue is a long, so this comparison can never be true, and the method only
-		/// ever returns false.
-		/// </summary>
 		public override bool IsIntegralConstantValueToBigForSigned()
 		{
 			if (IsIntegralConstantValueNegative())
 			{
 				return false;
 			}
-			return long.MaxValue < SignedIntegralValue;
+			return (ulong)long.MaxValue < UnsignedIntegralValue;
 		}
 
 		/// <summary>
-		/// Folding uses doubles, so 7 \ 2 gives 3.5 here, and a division by zero gives infinity
-		/// instead of throwing. Bitwise operators are not handled and fall through to the
-		/// exception.
+		/// Folding uses doubles, so 7 \ 2 truncates the quotient 3.5 to 3, and a division by zero
+		/// gives infinity instead of throwing. Bitwise operators are not handled and fall through
+		/// to the exception.
 		/// </summary>
 		public override double DoubleValue
 		{
@@ -161,7 +157,7 @@ namespace EVLAFEN.DejaVu.ResolveResults
 					case OperatorType.Division:
 						return LeftOperand.DoubleValue / RightOperand.DoubleValue;
 					case OperatorType.ExactDivision:
-						return LeftOperand.DoubleValue / RightOperand.DoubleValue;
+						return System.Math.Truncate(LeftOperand.DoubleValue / RightOperand.DoubleValue);
 					case OperatorType.Comparison:
 					case OperatorType.GreaterThan:
 					case OperatorType.LowerThan:

@@ -59,12 +59,12 @@ namespace EVLAFEN.DejaVu.ResolveResults
 			}
 
         /// <summary>
-        /// The sign flips only under Negate; Not is treated as keeping the operand's sign. Example:
+        /// The sign flips only under Negate; Not folds to 0 or 1, so it is never negative. Example:
         /// -(-5) gives true XOR true, which is false, so not negative.
         /// </summary>
         public override bool IsIntegralConstantValueNegative()
             {
-            return Operand.IsIntegralConstantValueNegative() ^ OperatorType == OperatorType.Negate;
+            return OperatorType != OperatorType.Not && Operand.IsIntegralConstantValueNegative() ^ OperatorType == OperatorType.Negate;
             }
 
         /// <summary>
@@ -104,7 +104,11 @@ namespace EVLAFEN.DejaVu.ResolveResults
                 switch (OperatorType)
                     {
                     case OperatorType.Negate:
-                        // Negating long.MinValue stays long.MinValue in unchecked arithmetic.
+                        // Negating long.MinValue stays long.MinValue in unchecked arithmetic. The
+                        // literal 9223372036854775808 has no signed value, so its unsigned value,
+                        // read as long.MinValue, is negated instead.
+                        if (Operand.IsIntegralConstantValueToBigForSigned())
+                            return -(long)Operand.UnsignedIntegralValue;
                         return -Operand.SignedIntegralValue;
                     case OperatorType.Not:
                         return Operand.SignedIntegralValue != 0 ? 0 : 1;
