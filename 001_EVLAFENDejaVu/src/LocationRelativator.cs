@@ -196,6 +196,7 @@ namespace EVLAFEN.DejaVu
 			((SignatureDeclaration)delegateFunctionDeclaration).RelativeKeywordLocation = GetDifference(((SignatureDeclaration)delegateFunctionDeclaration).KeywordLocation, 8); //of length 8
 			((DelegateDeclaration)delegateFunctionDeclaration).RelativeSubOrFunctionLocation = GetDifference(((DelegateDeclaration)delegateFunctionDeclaration).SubOrFunctionLocation, 8); //of length 8
 			CallAccept(((SignatureDeclaration)delegateFunctionDeclaration).Name);
+			CallAccept(((SignatureDeclaration)delegateFunctionDeclaration).TypeParameters);
 			CallAccept(((SignatureDeclaration)delegateFunctionDeclaration).Parameters);
 			((SignatureDeclaration)delegateFunctionDeclaration).RelativeAsLocation = GetDifference(((SignatureDeclaration)delegateFunctionDeclaration).AsLocation, 2); //of length 2
 			CallAccept(((SignatureDeclaration)delegateFunctionDeclaration).ResultTypeAttributes);
@@ -274,8 +275,9 @@ namespace EVLAFEN.DejaVu
 
 		void ISyntaxTreeVisitor.Visit(IntrinsicTypeName intrinsicTypeName)
 		{
-			// Width is the length of the IntrinsicType enum name.
-			ShiftCurrentLocation(intrinsicTypeName.IntrinsicType.ToString().Length);
+			// Width is the length of the IntrinsicType enum name without the Integral of
+			// ShortIntegral, UShortIntegral and ULongIntegral.
+			ShiftCurrentLocation(intrinsicTypeName.IntrinsicType.ToString().Replace("Integral", "").Length);
 		}
 
 		void ISyntaxTreeVisitor.Visit(ConstructedTypeName constructedTypeName)
@@ -408,7 +410,7 @@ namespace EVLAFEN.DejaVu
 		}
 		void ISyntaxTreeVisitor.Visit(RegionStatement regionStatement)
 		{
-			ShiftCurrentLocation(5);
+			ShiftCurrentLocation(1);
 			regionStatement.RelativeRegionLocation = GetDifference(regionStatement.RegionLocation, 6); //of length 6
 			CallAccept(regionStatement.Description);
 			AcceptComments(regionStatement);
@@ -442,14 +444,14 @@ namespace EVLAFEN.DejaVu
 					break;
 				case OnErrorType.GoTo0:
 					onErrorStatement.RelativeResumeOrGoToLocation = GetDifference(onErrorStatement.ResumeOrGoToLocation, "Goto".Length);
-					onErrorStatement.RelativeNextOrZeroOrMinusLocation = GetDifference(onErrorStatement.NextOrZeroOrMinusLocation, 4);
+					onErrorStatement.RelativeNextOrZeroOrMinusLocation = GetDifference(onErrorStatement.NextOrZeroOrMinusLocation, "0".Length);
 					break;
 				case OnErrorType.GoToMinus1:
 					onErrorStatement.RelativeResumeOrGoToLocation = GetDifference(onErrorStatement.ResumeOrGoToLocation, "Goto".Length);
-					onErrorStatement.RelativeNextOrZeroOrMinusLocation = GetDifference(onErrorStatement.NextOrZeroOrMinusLocation, 4);
+					onErrorStatement.RelativeNextOrZeroOrMinusLocation = GetDifference(onErrorStatement.NextOrZeroOrMinusLocation, "-1".Length);
 					break;
 				case OnErrorType.ResumeNext:
-					onErrorStatement.RelativeResumeOrGoToLocation = GetDifference(onErrorStatement.ResumeOrGoToLocation, 4);
+					onErrorStatement.RelativeResumeOrGoToLocation = GetDifference(onErrorStatement.ResumeOrGoToLocation, "Resume".Length);
 					onErrorStatement.RelativeNextOrZeroOrMinusLocation = GetDifference(onErrorStatement.NextOrZeroOrMinusLocation, "Next".Length);
 					break;
 				case OnErrorType.WithLabel:
@@ -679,9 +681,14 @@ namespace EVLAFEN.DejaVu
 			CallAccept(ccIfBlockStatement.Statements);
 			CallAccept(ccIfBlockStatement.ElseIfBlockStatements);
 			CallAccept(ccIfBlockStatement.ElseBlockStatement);
-			// Steps over the hash that comes before the End of the conditional block.
-			ShiftCurrentLocation(1);
-			CallAccept(ccIfBlockStatement.EndStatement);
+			// Steps over the hash that comes before the End of the conditional block, after the
+			// End's start (on the hash) is relativated.
+			if (ccIfBlockStatement.EndStatement != null)
+			{
+				RelativateTreeStart(ccIfBlockStatement.EndStatement);
+				ShiftCurrentLocation(1);
+				ccIfBlockStatement.EndStatement.Accept(this);
+			}
 		}
 		void ISyntaxTreeVisitor.Visit(CCElseStatement ccElseStatement)
 		{
@@ -824,11 +831,13 @@ namespace EVLAFEN.DejaVu
 			switch (specialName.Type)
 			{
 				case TreeType.Me:
+					ShiftCurrentLocation(2);
+					break;
 				case TreeType.MyClass:
-					ShiftCurrentLocation(6);
+					ShiftCurrentLocation(7);
 					break;
 				case TreeType.MyBase:
-					ShiftCurrentLocation(2);
+					ShiftCurrentLocation(6);
 					break;
 			}
 		}
@@ -920,7 +929,8 @@ namespace EVLAFEN.DejaVu
 			((SignatureDeclaration)propertyDeclaration).RelativeKeywordLocation = GetDifference(((SignatureDeclaration)propertyDeclaration).KeywordLocation, 8); //of length 8
 			CallAccept(((SignatureDeclaration)propertyDeclaration).Name);
 			CallAccept(((SignatureDeclaration)propertyDeclaration).Parameters);
-			((SignatureDeclaration)propertyDeclaration).RelativeAsLocation = GetDifference(((SignatureDeclaration)propertyDeclaration).AsLocation, 2); //of length 2
+			if (((SignatureDeclaration)propertyDeclaration).AsLocation.IsValid)
+				((SignatureDeclaration)propertyDeclaration).RelativeAsLocation = GetDifference(((SignatureDeclaration)propertyDeclaration).AsLocation, 2); //of length 2
 			CallAccept(((SignatureDeclaration)propertyDeclaration).ResultTypeAttributes);
 			CallAccept(((SignatureDeclaration)propertyDeclaration).ResultType);
 			CallAccept(propertyDeclaration.ImplementsList);
@@ -1618,10 +1628,10 @@ namespace EVLAFEN.DejaVu
 				switch (externalDeclaration.Charset)
 				{
 					case Charset.Unicode:
-						externalDeclaration.RelativeCharsetLocation = GetDifference(externalDeclaration.CharsetLocation, 4);
+						externalDeclaration.RelativeCharsetLocation = GetDifference(externalDeclaration.CharsetLocation, 7);
 						break;
 					case Charset.Ansi:
-						externalDeclaration.RelativeCharsetLocation = GetDifference(externalDeclaration.CharsetLocation, 7);
+						externalDeclaration.RelativeCharsetLocation = GetDifference(externalDeclaration.CharsetLocation, 4);
 						break;
 					case Charset.Auto:
 						externalDeclaration.RelativeCharsetLocation = GetDifference(externalDeclaration.CharsetLocation, 4);
@@ -1707,13 +1717,13 @@ namespace EVLAFEN.DejaVu
 				// Only Assembly and Module targets have a target keyword and a colon before the
 				// attribute name.
 				case AttributeTypes.Assembly:
-					attribute.RelativeAttributeTypeLocation = GetDifference(attribute.AttributeTypeLocation, 6); //of length 6
+					attribute.RelativeAttributeTypeLocation = GetDifference(attribute.AttributeTypeLocation, 8); //of length 8
 					attribute.RelativeColonLocation = GetDifference(attribute.ColonLocation, 1); // :
 					break;
 				case AttributeTypes.None:
 					break;
 				case AttributeTypes.Module:
-					attribute.RelativeAttributeTypeLocation = GetDifference(attribute.AttributeTypeLocation, 8); //of length 8
+					attribute.RelativeAttributeTypeLocation = GetDifference(attribute.AttributeTypeLocation, 6); //of length 6
 					attribute.RelativeColonLocation = GetDifference(attribute.ColonLocation, 1); // :
 					break;
 			}

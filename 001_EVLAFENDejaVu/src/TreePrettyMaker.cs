@@ -456,11 +456,12 @@ namespace EVLAFEN.DejaVu
 			AcceptComments (withStatement);
 			ExpectNewLine ();
 			
-			// The indent is not changed here. The statements inside With are placed at the same
-			// indent as the With line itself.
+			// The statements inside With are placed one level in from the With line.
+			IncreaseIndent();
 			CallAccept (withStatement.Statements);
 			ExpectNewLine ();
 			
+			DecreaseIndent();
 			CallAccept (withStatement.EndStatement);
 			ExpectNewLine ();
 		}
@@ -1129,14 +1130,14 @@ namespace EVLAFEN.DejaVu
 			AcceptComments (ccIfBlockStatement);
 			ExpectNewLine ();
 			
-			// The statements of a #If block are visited without a raised indent. Only the #ElseIf
-			// blocks are indented at this level.
+			// The statements of a #If block are placed one level in; the #ElseIf blocks indent
+			// their own statements.
+			IncreaseIndent();
 			CallAccept (ccIfBlockStatement.Statements);
 			ExpectNewLine ();
-			
-			IncreaseIndent();
-			CallAccept (ccIfBlockStatement.ElseIfBlockStatements);
 			DecreaseIndent();
+			
+			CallAccept (ccIfBlockStatement.ElseIfBlockStatements);
 			ExpectNewLine ();
 			
 			CallAccept (ccIfBlockStatement.ElseBlockStatement);
@@ -2288,9 +2289,8 @@ namespace EVLAFEN.DejaVu
 
 		void ISyntaxTreeVisitor.Visit (Attribute attribute)
 		{
-			// An Assembly target positions its word, then the colon. A Module target positions the
-			// colon, then its word. A plain attribute positions neither, and goes straight to its
-			// name and arguments.
+			// An Assembly or Module target positions its word, then the colon. A plain attribute
+			// positions neither, and goes straight to its name and arguments.
 			switch (attribute.AttributeType)
 			{
 				case AttributeTypes.Assembly:
@@ -2300,8 +2300,8 @@ namespace EVLAFEN.DejaVu
 				case AttributeTypes.Attribute:
 					break;
 				case AttributeTypes.Module:
-					attribute.RelativeColonLocation = GetNextLocation ();
 					attribute.RelativeAttributeTypeLocation = GetNextLocation ();
+					attribute.RelativeColonLocation = GetNextLocation ();
 					break;
 					
 			}

@@ -8,10 +8,10 @@ namespace EVLAFEN.DejaVu.Tests
 {
     public class TreeSerializerTests
     {
-        static CodeAnalyzer Analyze()
+        static CodeAnalyzer Analyze(string name = "Serializer")
         {
             var analyzer = new CodeAnalyzer();
-            analyzer.AddProject(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Data", "Serializer", "Serializer.vbproj"));
+            analyzer.AddProject(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Data", name, name + ".vbproj"));
             analyzer.BuildASTs();
             return analyzer;
         }
@@ -51,6 +51,21 @@ namespace EVLAFEN.DejaVu.Tests
             var reparsed = new Parser().ParseFile(new Scanner(serialized), errors);
             Assert.Empty(errors);
             Assert.Equal(shape, Shape(reparsed));
+        }
+
+        [Fact]
+        public void EveryWordIsMeasuredByItsOwnWidth()
+        {
+            var file = Analyze("Layout").CodeFiles.Single();
+            // Panel.vb puts one space or none between words on a line: so must every offset.
+            var offsets = Nodes<Tree>(file.Tree).SelectMany(n => n.GetType().GetProperties()
+                .Where(p => p.PropertyType == typeof(Location) && p.Name.StartsWith("Relative"))
+                .Select(p => (Node: n.GetType().Name + "." + p.Name, Offset: (Location)p.GetValue(n))));
+            Assert.All(offsets, o => Assert.True(o.Offset.Line > 0 || o.Offset.Column == 0 || o.Offset.Column == 1, o.Node));
+            Assert.All(Nodes<QualifiedName>(file.Tree), name => Assert.Equal(0, name.RelativeDotLocation.Column));
+            var writer = new StringCodeWriter();
+            new TreeSerializer(writer).Serialize(file.Tree);
+            Assert.Equal(file.Content.TrimEnd(), writer.ToString());
         }
 
         [Fact]
