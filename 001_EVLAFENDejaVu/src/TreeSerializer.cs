@@ -610,11 +610,7 @@ namespace EVLAFEN.DejaVu
 			Key("Delegate", delegateDeclaration.RelativeKeywordLocation, delegateDeclaration);
 			Key(subOrFunction, delegateDeclaration.RelativeSubOrFunctionLocation, delegateDeclaration);
 			CallAccept(delegateDeclaration.Name);
-			int chars = _chars;
 			CallAccept(delegateDeclaration.TypeParameters);
-			// Nothing measures a delegate function's type parameters: the parameters' gap includes them.
-			if (delegateDeclaration is DelegateFunctionDeclaration)
-				_excess += _chars - chars;
 			CallAccept(delegateDeclaration.Parameters);
 			As(delegateDeclaration.ResultType, delegateDeclaration.RelativeAsLocation, delegateDeclaration, delegateDeclaration.ResultTypeAttributes);
 			AcceptComments(delegateDeclaration.Comments);
@@ -785,7 +781,7 @@ namespace EVLAFEN.DejaVu
 			switch (external.Charset)
 			{
 				case Charset.Ansi: Key("Ansi", external.RelativeCharsetLocation, external); break;
-				case Charset.Unicode: Key("Unicode", external.RelativeCharsetLocation, external, 3); break;
+				case Charset.Unicode: Key("Unicode", external.RelativeCharsetLocation, external); break;
 				case Charset.Auto: Key("Auto", external.RelativeCharsetLocation, external); break;
 			}
 			Key(subOrFunction, external.RelativeSubOrFunctionLocation, external);
@@ -822,7 +818,7 @@ namespace EVLAFEN.DejaVu
 
 		void ISyntaxTreeVisitor.Visit(RegionStatement regionStatement)
 		{
-			// One word: RelativeRegionLocation (LocationRelativator's -4, TreePrettyMaker's space) is not used.
+			// One word: RelativeRegionLocation (TreePrettyMaker's space) is not used.
 			Key("#Region", regionStatement.RelativeLocation, regionStatement);
 			CallAccept(regionStatement.Description);
 			AcceptComments(regionStatement.Comments);
@@ -852,8 +848,7 @@ namespace EVLAFEN.DejaVu
 			var end = ccIfBlockStatement.EndStatement;
 			if (end == null)
 				return;
-			// LocationRelativator steps one column for '#' and three for "End".
-			VisitCCEnd(end, end.RelativeLocation, end.RelativeEndArgumentLocation, end.EndType, 1);
+			VisitCCEnd(end, end.RelativeLocation, end.RelativeEndArgumentLocation, end.EndType, 0);
 			AcceptComments(end.Comments);
 		}
 
@@ -1081,8 +1076,7 @@ namespace EVLAFEN.DejaVu
 			switch (onErrorStatement.OnErrorType)
 			{
 				case OnErrorType.ResumeNext:
-					// LocationRelativator measures Resume as 4 columns.
-					Key("Resume", onErrorStatement.RelativeResumeOrGoToLocation, onErrorStatement, 2);
+					Key("Resume", onErrorStatement.RelativeResumeOrGoToLocation, onErrorStatement);
 					Key("Next", onErrorStatement.RelativeNextOrZeroOrMinusLocation, onErrorStatement);
 					break;
 				case OnErrorType.WithLabel:
@@ -1461,11 +1455,11 @@ namespace EVLAFEN.DejaVu
 
 		void ISyntaxTreeVisitor.Visit(SpecialName specialName)
 		{
-			// LocationRelativator's widths: Me and MyClass 6, MyBase 2, Global none.
+			// LocationRelativator measures Global as no width.
 			switch (specialName.Type)
 			{
-				case TreeType.MyBase: Key("MyBase", specialName.RelativeLocation, specialName, 4); break;
-				case TreeType.MyClass: Key("MyClass", specialName.RelativeLocation, specialName, 1); break;
+				case TreeType.MyBase: Key("MyBase", specialName.RelativeLocation, specialName); break;
+				case TreeType.MyClass: Key("MyClass", specialName.RelativeLocation, specialName); break;
 				case TreeType.GlobalName: Key("Global", specialName.RelativeLocation, specialName, 6); break;
 				default: Key("Me", specialName.RelativeLocation, specialName); break;
 			}
@@ -1613,8 +1607,7 @@ namespace EVLAFEN.DejaVu
 			if (attribute.AttributeType == AttributeTypes.Assembly || attribute.AttributeType == AttributeTypes.Module)
 			{
 				bool assembly = attribute.AttributeType == AttributeTypes.Assembly;
-				// LocationRelativator swaps the two widths: Assembly 6, Module 8.
-				Key(assembly ? "Assembly" : "Module", attribute.RelativeAttributeTypeLocation, attribute, assembly ? 2 : 0);
+				Key(assembly ? "Assembly" : "Module", attribute.RelativeAttributeTypeLocation, attribute);
 				Sym(":", attribute.RelativeColonLocation, attribute);
 			}
 			CallAccept(attribute.Name);

@@ -56,7 +56,8 @@ namespace EVLAFEN.DejaVu.Tests
         [Fact]
         public void EveryWordIsMeasuredByItsOwnWidth()
         {
-            var file = Analyze("Layout").CodeFiles.Single();
+            var analyzer = Analyze("Layout");
+            var file = analyzer.CodeFiles.Single();
             // Panel.vb puts one space or none between words on a line: so must every offset.
             var offsets = Nodes<Tree>(file.Tree).SelectMany(n => n.GetType().GetProperties()
                 .Where(p => p.PropertyType == typeof(Location) && p.Name.StartsWith("Relative"))
@@ -64,6 +65,12 @@ namespace EVLAFEN.DejaVu.Tests
             Assert.All(offsets, o => Assert.True(o.Offset.Line > 0 || o.Offset.Column == 0 || o.Offset.Column == 1, o.Node));
             Assert.All(Nodes<QualifiedName>(file.Tree), name => Assert.Equal(0, name.RelativeDotLocation.Column));
             var writer = new StringCodeWriter();
+            new TreeSerializer(writer).Serialize(file.Tree);
+            Assert.Equal(file.Content.TrimEnd(), writer.ToString());
+            // Wider gaps come back as wide.
+            file.Content = file.Content.Replace(" ", "  ");
+            analyzer.BuildASTs();
+            writer = new StringCodeWriter();
             new TreeSerializer(writer).Serialize(file.Tree);
             Assert.Equal(file.Content.TrimEnd(), writer.ToString());
         }
