@@ -201,6 +201,9 @@ namespace EVLAFEN.DejaVu.Tests
             Assert.Null(matcher.Match(s[3], s[4], file, file));
             Assert.Equal(new[] { "y" }, matcher.Match(s[1], s[2], file, file).Substitutions.Select(u => TreeSerializer.SerializeToString(u.First)));
             Assert.Null(matcher.Match(s[4], s[5], file, file));
+            // The selected variable is passed in, not declared in the extracted method.
+            var clone = Searcher(analyzer).Search(analyzer.TypeSystem.Types.Values.Where(t => t.Name == "Matching").ToList()).Single();
+            Assert.Equal("ExtractedMethod(x)", clone.LeftReplacementToString);
         }
 
         [Fact]

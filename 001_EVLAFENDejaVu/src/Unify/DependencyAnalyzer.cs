@@ -108,6 +108,9 @@ namespace EVLAFEN.DejaVu.Unify
                 return IsWrittenBeforeReadInDoBlock(statement as DoBlockStatement, variable, codeFile);
             if (statement is ReturnStatement)
                 return IsWrittenBeforeReadInReturnStatement(statement as ReturnStatement, variable, codeFile);
+            // A Select reads its expression first; its cases are not scanned.
+            if (statement is SelectBlockStatement)
+                return IsWrittenBeforeReadInExpression((statement as SelectBlockStatement).Expression, variable, codeFile, false);
             return Usage.NotUsed;
         }
 
