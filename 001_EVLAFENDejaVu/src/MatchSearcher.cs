@@ -150,7 +150,7 @@ namespace EVLAFEN.DejaVu
                     }
                     
                     var progressItem = new MatchSearcherProgressItem(type.Name,numStatements);
-                    ProgressItems.Add(progressItem);
+                    lock (resultLock) ProgressItems.Add(progressItem);
                     
                     for (int i = 0; i < allSignaturesFromType.Count && !_cancelSearch; i++)
                     {
@@ -163,7 +163,7 @@ namespace EVLAFEN.DejaVu
                             lock (resultLock) extractedMethods.AddRange(matches);
                         }
                     }
-                    ProgressItems.Remove(progressItem);
+                    lock (resultLock) ProgressItems.Remove(progressItem);
                     lock (resultLock)
                     {
                         // Uses the count before incrementing, so the last type reports below 100;
