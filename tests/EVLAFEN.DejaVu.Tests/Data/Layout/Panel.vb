@@ -17,7 +17,5 @@ Public Class Panel
     Public Sub Clear(ByVal sender As Object, ByVal e As EventArgs) Handles Me.Changed, MyBase.Disposed, MyClass.Changed
         On Error Resume Next
         _count = 0
-        On Error GoTo 0 ' no handler
-        On Error GoTo -1 ' reset
     End Sub
 End Class
