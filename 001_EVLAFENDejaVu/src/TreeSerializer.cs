@@ -835,7 +835,7 @@ namespace EVLAFEN.DejaVu
 			var end = ccIfBlockDeclaration.EndDeclaration;
 			if (end == null)
 				return;
-			VisitCCEnd(end, end.RelativeLocation, end.RelativeEndArgumentLocation, end.EndType, 0);
+			VisitCCEnd(end, end.RelativeLocation, end.RelativeEndArgumentLocation, end.EndType);
 			AcceptComments(end.Comments);
 		}
 
@@ -848,7 +848,7 @@ namespace EVLAFEN.DejaVu
 			var end = ccIfBlockStatement.EndStatement;
 			if (end == null)
 				return;
-			VisitCCEnd(end, end.RelativeLocation, end.RelativeEndArgumentLocation, end.EndType, 0);
+			VisitCCEnd(end, end.RelativeLocation, end.RelativeEndArgumentLocation, end.EndType);
 			AcceptComments(end.Comments);
 		}
 
@@ -861,10 +861,10 @@ namespace EVLAFEN.DejaVu
 			AcceptComments(comments);
 		}
 
-		void VisitCCEnd(Tree end, Location endLocation, Location argumentLocation, BlockType endType, int excess)
+		void VisitCCEnd(Tree end, Location endLocation, Location argumentLocation, BlockType endType)
 		{
 			Boundary();
-			Key("#End", endLocation, end, excess);
+			Key("#End", endLocation, end);
 			Key(endType == BlockType.None ? "If" : endType.ToString(), argumentLocation, end);
 		}
 
