@@ -12,10 +12,10 @@ namespace EVLAFEN.DejaVu.Tests
     /// <summary>Finding code clones, reading a clone's extracted method and applying it.</summary>
     public class CloneTests
     {
-        static CodeAnalyzer Open()
+        static CodeAnalyzer Open(string name = "Clones")
         {
             var analyzer = new CodeAnalyzer();
-            analyzer.AddProject(Path.Combine(AppContext.BaseDirectory, "Data", "Clones", "Clones.vbproj"));
+            analyzer.AddProject(Path.Combine(AppContext.BaseDirectory, "Data", name, name + ".vbproj"));
             analyzer.BuildASTs();
             return analyzer;
         }
@@ -163,9 +163,7 @@ namespace EVLAFEN.DejaVu.Tests
         [Fact]
         public void TellsReadsFromWritesInOperatorsInitializersAndCompoundAssignments()
         {
-            var analyzer = new CodeAnalyzer();
-            analyzer.AddProject(Path.Combine(AppContext.BaseDirectory, "Data", "Dependencies", "Dependencies.vbproj"));
-            analyzer.BuildASTs();
+            var analyzer = Open("Dependencies");
             var clones = Searcher(analyzer).Search();
 
             // "Not lit" only reads lit, so lit is passed in.
@@ -180,18 +178,10 @@ namespace EVLAFEN.DejaVu.Tests
             Assert.Contains("Expression \"Twice(1)\"", analyzer.SerializeVariables(analyzer.CodeFiles.Single()));
         }
 
-        static CodeAnalyzer OpenMatching()
-        {
-            var analyzer = new CodeAnalyzer();
-            analyzer.AddProject(Path.Combine(AppContext.BaseDirectory, "Data", "Matching", "Matching.vbproj"));
-            analyzer.BuildASTs();
-            return analyzer;
-        }
-
         [Fact]
         public void ComparesSelectedExpressionsCatchTypesAndOneSidedCaseElseOrFinally()
         {
-            var analyzer = OpenMatching();
+            var analyzer = Open("Matching");
             var file = analyzer.CodeFiles.Single();
             var s = ExtractedMethod.GetNodes<SubDeclaration>(file.Tree).First().Statements.Where(t => !(t is EmptyStatement)).ToList();
             var matcher = new StatementMatcher(new ExpressionTypeCache(analyzer.TypeSystem));
@@ -209,7 +199,7 @@ namespace EVLAFEN.DejaVu.Tests
         [Fact]
         public void FindsABlockThatStartsLaterInTheSecondMethod()
         {
-            var analyzer = OpenMatching();
+            var analyzer = Open("Matching");
             var clone = Searcher(analyzer).Search(analyzer.TypeSystem.Types.Values.Where(t => t.Name == "Tally").ToList()).Single();
 
             Assert.Equal(39, clone.UnifyResult.FirstOriginalTrees.First().Span.Start.Line);
